@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+
+
+namespace Briradex.DynamicRetail.PosDevices
+{
+    public class PosSmartCard
+    {
+        public event EventHandler<DataReceivedEventArgs> DataReceivedEvent;
+
+        private string _DeviceName;
+        private int _SessionId = 0;
+
+        /// <summary>
+        /// The OPOS control is static, so every PosSmartCard instance in the process drives the
+        /// same reader and the last OpenDevice wins.
+        /// </summary>
+        private static POS.Devices.OPOSSmartCardRW smartCard;
+        public static POS.Devices.OPOSSmartCardRW SmartCard
+        {
+            get { return PosSmartCard.smartCard; }
+            private set { PosSmartCard.smartCard = value; }
+        }
+
+        private string lastErrorText;
+        public string LastErrorText
+        {
+            get { return lastErrorText; }
+            private set { lastErrorText = value; }
+        }
+
+        /// <summary>
+        /// Shared by all instances; the most recently added session id receives card data.
+        /// </summary>
+        private static ArrayList RegisteredSessions = new ArrayList(3);
+
+        public PosSmartCard()
+		{
+		}
+
+        public bool OpenDevice(string deviceName)
+        {
+            try
+            {
+                // On reopen, any claim is released and the device closed before opening again; a
+                // COM object that no longer exists is replaced by a new instance instead.
+                if (SmartCard == null)
+                    SmartCard = (POS.Devices.OPOSSmartCardRW)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CCB90252-B81E-11D2-AB74-0040054C3719")));
+                else
+                {
+                    try
+                    {
+                        if (SmartCard.Claimed)
+                            SmartCard.ReleaseDevice();
+                        SmartCard.Close();
+                    }
+                    catch (System.Runtime.InteropServices.InvalidComObjectException)
+                    {
+                        SmartCard = (POS.Devices.OPOSSmartCardRW)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CCB90252-B81E-11D2-AB74-0040054C3719")));
+                    }
+                }
+                // Open, claim, enable and then arm data events; any failure stops here, records
+                // the message and leaves _DeviceName unchanged.
+                SmartCard.Open(deviceName);
+                // Waits up to 100 ms for exclusive access before ClaimDevice fails.
+                SmartCard.ClaimDevice(100);
+                SmartCard.DeviceEnabled = true;
+
+                SmartCard.DataEventEnabled = true;
+            }
+            catch (Exception ex)
+            {
+                LastErrorText = ex.Message;
+                return false;
+            }
+            _DeviceName = deviceName;
+            return true;
+        }
+
+        public bool WriteData(string data)
+        {
+            // Writing is refused until a successful OpenDevice has set _DeviceName, and for empty
+            // data.
+            if (!string.IsNullOrEmpty(_DeviceName) && !string.IsNullOrEmpty(data))
+            {
+                try
+                {
+                    SmartCard.WriteData(21, data.Length, data);
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    LastErrorText = ex.Message;
+                    return false;
+                }
+            }
+            else return false;
+        }
+
+        private void SmartCard_DataEvent(int Status)
+        {
+            string data = string.Empty;
+            int junk = 0;
+            // The second argument receives a count that is not used; only the read text is passed
+            // on.
+            SmartCard.ReadData(11, ref junk, ref data);
+
+            int sessionId = 0;
+
+            if (RegisteredSessions.Count > 0)
+            {
+
+                // Only the last registered session is notified; with no sessions the data is read
+                // and dropped.
+                sessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+
+                if (DataReceivedEvent != null)
+                {
+                    try
+                    {
+                        DataReceivedEvent(this, new DataReceivedEventArgs(sessionId, data));
+                    }
+                    catch (NullReferenceException)
+                    {
+                        // DO NOTHING
+                    }
+                }
+            }
+            // OPOS disables data events after each delivery, so they are re-armed here to get the
+            // next card.
+            SmartCard.DataEventEnabled = true;
+        }
+
+        public void Unregister(int sessionId)
+        {
+            if (_SessionId != 0)
+            {
+                if (RegisteredSessions.Contains(sessionId))
+                    RegisteredSessions.Remove(sessionId);
+            }
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using Microsoft.Dynamics.Framework.UI.Extensibility;
+using Microsoft.Dynamics.Framework.UI.Extensibility.WinForms;
+using Briradex.DynamicRetail.Designer;
+
+namespace Briradex.DynamicRetail.RtcAddIns
+{
+    /// <summary>
+    /// The code for .NET add-in control exposed to the Microsoft Dynamics NAV client.
+    /// </summary>
+    [ControlAddInExport("Briradex.DynamicRetail.AddIn.TouchButtonPropertyGrid")]
+    public class TouchButtonPropertyGrid : WinFormsControlAddInBase
+    {
+        /// <summary>
+        /// Occurs when load finished.
+        /// </summary>
+        [ApplicationVisible]
+        public event RoutedEventHandler LoadFinished;
+
+        /// <summary>
+        /// Occurs when a property value is validate.
+        /// </summary>
+        [ApplicationVisible]
+        public event EventHandler<ButtonValidateEventArgs> ValidateProperty;
+
+        /// <summary>
+        /// Occurs when a property value is navlookup.
+        /// </summary>
+        [ApplicationVisible]
+        public event EventHandler<TouchButtonEventArgs> ButtonNavLookup;
+
+        // .NET clr controls references
+        private System.Windows.Forms.PropertyGrid _ButtonProperties = new System.Windows.Forms.PropertyGrid();
+        private Briradex.DynamicRetail.Designer.TouchButton _PropertyBag = new Briradex.DynamicRetail.Designer.TouchButton(0,0);
+        /// <summary>
+        /// Create the Control, include event handler on each button
+        /// </summary>
+        protected override System.Windows.Forms.Control CreateControl()
+        {
+            // The grid edits the internal button directly; the host exchanges values only through
+            // the property bag.
+            _ButtonProperties.SelectedObject = _PropertyBag;
+            _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
+            _ButtonProperties.PropertySortChanged +=
+                new EventHandler(_ButtonProperties_PropertySortChanged);
+            _ButtonProperties.Dock = System.Windows.Forms.DockStyle.Fill;
+            // The button's lookup and validation requests are relayed to the host through this
+            // add-in's events.
+            _PropertyBag.NavLookup += new EventHandler<TouchButtonEventArgs>(_PropertyBag_NavLookup);
+            _PropertyBag.ValidateProperty += new EventHandler<ButtonValidateEventArgs>(_PropertyBag_ValidateProperty);
+            LoadFinished(this, new RoutedEventArgs());
+            return _ButtonProperties;
+        }
+
+        /// <summary>
+        /// This keeps the grid grouped by category. Switching to categorized-alphabetical or to no
+        /// sort is turned back to categorized.
+        /// </summary>
+        private void _ButtonProperties_PropertySortChanged(object sender, EventArgs e)
+        {
+            if (_ButtonProperties.PropertySort == System.Windows.Forms.PropertySort.CategorizedAlphabetical)
+                _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
+            if (_ButtonProperties.PropertySort == System.Windows.Forms.PropertySort.NoSort)
+                _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
+        }
+
+        private void _PropertyBag_ValidateProperty(object sender, ButtonValidateEventArgs e)
+        {
+            // With no host subscriber, the request is dropped and the event arguments come back
+            // unchanged.
+            if (ValidateProperty != null)
+            {
+                ValidateProperty(sender, e);
+            }
+        }
+
+        private void _PropertyBag_NavLookup(object sender, TouchButtonEventArgs e)
+        {
+            // With no host subscriber, the lookup request is ignored.
+            if (ButtonNavLookup != null)
+                ButtonNavLookup(sender, e);
+        }
+
+        public override bool AllowCaptionControl
+        {
+            get
+            { 
+                return false;
+            } 
+        }
+
+        /// <summary>
+        /// The touchbutton property bag
+        /// </summary>
+        [ApplicationVisible]
+        public TouchButtonPropertyBag TouchButtonPropertyBag
+        {
+            get
+            {
+                return _PropertyBag.PropertyBag;
+            } 
+            set
+            {
+
+                // The incoming bag is applied to the existing button. The grid is then given the
+                // object again and refreshed so it shows the new values, not cached ones.
+                _PropertyBag.ApplyPropertyBag(value, true);
+                _ButtonProperties.SelectedObject = _PropertyBag;
+                _ButtonProperties.Refresh();   
+            }
+        }
+    }
+}
