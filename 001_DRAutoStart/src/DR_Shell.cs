@@ -182,7 +182,7 @@ namespace DR_AutoStart
 				// This flag must be set before Shutdown, so that nothing treats the close as a
 				// request to log off.
 				ClosingWithCommand = true;
-				Application.Current.Shutdown(0);
+				Application.Current.Shutdown(exitCode);
 			}
 			else
 			{

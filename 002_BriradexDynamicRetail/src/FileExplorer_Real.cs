@@ -136,6 +136,11 @@ namespace Briradex.DynamicRetail
         #region Constructor/Destructor *_____________________________________________
         public FileSystem() 
         {
+            // Attached once here, so a second WatchFolder call does not report each event twice.
+            FolderWatcher.Created += FolderWatcherCreated;
+            FolderWatcher.Deleted += FolderWatcherDeleted;
+            FolderWatcher.Renamed += FolderWatcherRenamed;
+            FolderWatcher.Changed += FolderWatcherChanged;
         }
         #endregion
 
@@ -249,10 +254,6 @@ namespace Briradex.DynamicRetail
                 // losing events when many files change at once.
                 FolderWatcher.InternalBufferSize = 65536;
                 FolderWatcher.EnableRaisingEvents = true;
-                FolderWatcher.Created += FolderWatcherCreated;
-                FolderWatcher.Deleted += FolderWatcherDeleted;
-                FolderWatcher.Renamed += FolderWatcherRenamed;
-                FolderWatcher.Changed += FolderWatcherChanged;
 
                 return true;
             }

@@ -129,6 +129,7 @@ namespace Briradex.DynamicRetail.Controls
                     case KeyPadStyle.Standard:
                         {
                             buttonNum00.Visibility = System.Windows.Visibility.Hidden;
+                            buttonNumPlus.Visibility = buttonNumDiv.Visibility = buttonNumMinus.Visibility = buttonNumMult.Visibility = System.Windows.Visibility.Visible;
                             Grid.SetColumnSpan(buttonNum0, 2);
                             // Enter spans rows 2 and 3 in this layout, while Password stretches it
                             // over rows 0 to 3.
@@ -151,6 +152,7 @@ namespace Briradex.DynamicRetail.Controls
                     case KeyPadStyle.DoubleZero:
                         {
                             buttonNum00.Visibility = System.Windows.Visibility.Visible;
+                            buttonNumPlus.Visibility = buttonNumDiv.Visibility = buttonNumMinus.Visibility = buttonNumMult.Visibility = System.Windows.Visibility.Visible;
                             ButtonText(buttonNum00, "00");
                             // The multi-zero button takes the second column that 0 spans in the
                             // other layouts.
@@ -162,6 +164,7 @@ namespace Briradex.DynamicRetail.Controls
                     case KeyPadStyle.TripleZero:
                         {
                             buttonNum00.Visibility = System.Windows.Visibility.Visible;
+                            buttonNumPlus.Visibility = buttonNumDiv.Visibility = buttonNumMinus.Visibility = buttonNumMult.Visibility = System.Windows.Visibility.Visible;
                             ButtonText(buttonNum00, "000");
                             Grid.SetColumnSpan(buttonNum0, 1);
                             Grid.SetRowSpan(buttonNumEnter, 2);

@@ -34,6 +34,11 @@ namespace Briradex.DynamicRetail.Designer
             this.VerticalAlignment = System.Windows.VerticalAlignment.Stretch;
             ActivePage.PreviewMouseDown += new MouseButtonEventHandler(TouchScreenDesigner_PreviewMouseDown);
             ActivePage.PreviewMouseUp += new MouseButtonEventHandler(TouchScreenDesigner_PreviewMouseUp);
+            // The commands of the buttons' context menus (TouchBaseButton.CreateContextMenu).
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Copy, ButtonCommand_Executed));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Cut, ButtonCommand_Executed));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Paste, ButtonCommand_Executed, PasteCommand_CanExecute));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Delete, ButtonCommand_Executed));
             // Sized before SetPadSize, so this first fit uses the 400x300 default pad.
             SetPanelSize(400, 300);
             SetPadSize(100, 100);
@@ -78,6 +83,8 @@ namespace Briradex.DynamicRetail.Designer
                         _AdornerLayer = AdornerLayer.GetAdornerLayer(btn);
                         _Adorner = new TouchButtonAdorner(btn);
                         _AdornerLayer.Add(_Adorner);
+                        // The adorner covers the button, so it opens the button's menu.
+                        _Adorner.ContextMenu = btn.ContextMenu;
                         // Each new adorner gets its own handler, so grid position and sizing
                         // readouts follow the mouse only while it is over the current selection.
                         _Adorner.PreviewMouseMove += new MouseEventHandler(newTabItem_PreviewMouseMove);
@@ -171,7 +178,7 @@ namespace Briradex.DynamicRetail.Designer
             // Records the cell under the mouse as the origin for the sizing distance shown while
             // dragging.
             ContextMenuGridPos = TouchPage.GetMouseGridCell(ActivePage);
-            TouchButton tmp = e.OriginalSource as TouchButton;
+            TouchButton tmp = TouchButton.Find(e.OriginalSource);
             if (tmp != null)
             {
                 // Button change events are held back for the whole press and released on mouse up,
@@ -187,13 +194,44 @@ namespace Briradex.DynamicRetail.Designer
         void TouchScreenDesigner_PreviewMouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             ContextMenuGridPos = TouchPage.GetMouseGridCell(ActivePage);
-            TouchButton tmp = e.OriginalSource as TouchButton;
+            TouchButton tmp = TouchButton.Find(e.OriginalSource);
             if (tmp != null)
             {
                 tmp.ButtonChangedEventEnabled = true;
                 ActivateElement(tmp);
             }
             e.Handled = false;
+        }
+
+        /// <summary>
+        /// Copy and Cut keep a copy of the button's bag in ClipBoardPropertyBag, Cut and Delete take
+        /// the button off the page, and Paste gives the button the held settings on its own cells.
+        /// </summary>
+        void ButtonCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            TouchButton button = TouchButton.Find(e.OriginalSource);
+            if (button == null) return;
+            if (e.Command == ApplicationCommands.Paste)
+            {
+                ClipBoardPropertyBag.XPos = button.XPos;
+                ClipBoardPropertyBag.YPos = button.YPos;
+                ClipBoardPropertyBag.GridWidth = button.GridWidth;
+                ClipBoardPropertyBag.GridHeight = button.GridHeight;
+                button.ApplyPropertyBag(ClipBoardPropertyBag, false);
+                return;
+            }
+            if (e.Command != ApplicationCommands.Delete)
+                ClipBoardPropertyBag = new TouchButtonPropertyBag(button);
+            if (e.Command != ApplicationCommands.Copy)
+            {
+                ActiveButton = null;
+                ActivePage.Children.Remove(button);
+            }
+        }
+
+        void PasteCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = ClipBoardPropertyBag != null;
         }
 
         public void SetPadSize(Int32 gridWidth, Int32 gridHeight)

@@ -2,8 +2,6 @@ namespace Briradex.DynamicRetail.Designer
 {
     using System;
     using System.ComponentModel;
-    using Briradex.DynamicRetail.Framework.Utilities;
-    using Briradex.DynamicRetail.RetailUI;
     using System.Xml.XPath;
     using System.Drawing;
     using System.Windows;

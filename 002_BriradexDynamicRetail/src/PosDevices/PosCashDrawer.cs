@@ -41,11 +41,9 @@ namespace Briradex.DynamicRetail.PosDevices {
                 }
             }
 
-            int cd = CashDrawer.Open(deviceName);
-            if (cd == OPOS_SUCCESS) { // Function: Open
-                if (OpenCashDrawer())
-                    if (CloseDevice()) return true;
-            }
+            // OpenCashDrawer opens the device itself; a device already open refuses a second Open.
+            if (OpenCashDrawer())
+                if (CloseDevice()) return true;
             return false;
         }
         private bool OpenCashDrawer() {

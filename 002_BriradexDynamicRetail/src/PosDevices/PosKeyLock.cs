@@ -58,7 +58,7 @@ namespace Briradex.DynamicRetail.PosDevices
             // Set before opening, so it stays set even when Open or ClaimDevice fails.
             _DeviceName = deviceName;
             if (KeyLock == null)
-                KeyLock = (POS.Devices.OPOSKeylock)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CCB90092-B81E-11D2-AB74-0040054C3719")));
+                KeyLock = new POS.Devices.OPOSKeylock();
             else
             {
                 try
@@ -69,9 +69,12 @@ namespace Briradex.DynamicRetail.PosDevices
                 }
                 catch (System.Runtime.InteropServices.InvalidComObjectException)
                 {
-                    KeyLock = (POS.Devices.OPOSKeylock)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CCB90092-B81E-11D2-AB74-0040054C3719")));
+                    KeyLock = new POS.Devices.OPOSKeylock();
                 }
             }
+            // Removed first so that reopening does not attach the handler twice.
+            KeyLock.StatusUpdateEvent -= KeyLock_StatusUpdateEvent;
+            KeyLock.StatusUpdateEvent += KeyLock_StatusUpdateEvent;
             // Unlike the smart card, failure is reported by OPOS result codes rather than
             // exceptions; 0 means success.
             int resultCode = KeyLock.Open(deviceName);
@@ -153,6 +156,18 @@ namespace Briradex.DynamicRetail.PosDevices
                 }
             }
         }
+        /// <summary>
+        /// A session that registers again moves to the end and so hears the key position changes.
+        /// </summary>
+        public void Register(int sessionId)
+        {
+            if (!string.IsNullOrEmpty(_DeviceName))
+            {
+                RegisteredSessions.Remove(sessionId);
+                RegisteredSessions.Add(sessionId);
+            }
+        }
+
         public void Unregister(int sessionId)
         {
             if (!string.IsNullOrEmpty(_DeviceName))

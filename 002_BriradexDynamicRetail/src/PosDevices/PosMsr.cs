@@ -53,6 +53,9 @@ namespace Briradex.DynamicRetail.PosDevices
                         Msr = new OPOSMSR();
                     }
                 }
+                // Removed first so that reopening does not attach the handler twice.
+                Msr.DataEvent -= Msr_DataEvent;
+                Msr.DataEvent += Msr_DataEvent;
                 Msr.Open(deviceName);
                 // Claim waits up to 100 ms; failure throws and OpenDevice returns false with the
                 // message in LastErrorText.
@@ -156,6 +159,18 @@ namespace Briradex.DynamicRetail.PosDevices
             // The device turns off data events after each one it delivers; without this line only
             // the first card would be read.
             Msr.DataEventEnabled = true;
+        }
+
+        /// <summary>
+        /// A session that registers again moves to the end and so takes the card data.
+        /// </summary>
+        public void Register(int sessionId)
+        {
+            if (!string.IsNullOrEmpty(_DeviceName))
+            {
+                RegisteredSessions.Remove(sessionId);
+                RegisteredSessions.Add(sessionId);
+            }
         }
 
         public void Unregister(int sessionId)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Runtime.InteropServices;
-using Briradex.DynamicRetail.Devices;
 using POS.Devices;
 
 namespace Briradex.DynamicRetail.PosDevices

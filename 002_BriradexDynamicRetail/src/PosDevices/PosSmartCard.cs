@@ -9,7 +9,6 @@ namespace Briradex.DynamicRetail.PosDevices
         public event EventHandler<DataReceivedEventArgs> DataReceivedEvent;
 
         private string _DeviceName;
-        private int _SessionId = 0;
 
         /// <summary>
         /// The OPOS control is static, so every PosSmartCard instance in the process drives the
@@ -45,7 +44,7 @@ namespace Briradex.DynamicRetail.PosDevices
                 // On reopen, any claim is released and the device closed before opening again; a
                 // COM object that no longer exists is replaced by a new instance instead.
                 if (SmartCard == null)
-                    SmartCard = (POS.Devices.OPOSSmartCardRW)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CCB90252-B81E-11D2-AB74-0040054C3719")));
+                    SmartCard = new POS.Devices.OPOSSmartCardRW();
                 else
                 {
                     try
@@ -56,9 +55,12 @@ namespace Briradex.DynamicRetail.PosDevices
                     }
                     catch (System.Runtime.InteropServices.InvalidComObjectException)
                     {
-                        SmartCard = (POS.Devices.OPOSSmartCardRW)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CCB90252-B81E-11D2-AB74-0040054C3719")));
+                        SmartCard = new POS.Devices.OPOSSmartCardRW();
                     }
                 }
+                // Removed first so that reopening does not attach the handler twice.
+                SmartCard.DataEvent -= SmartCard_DataEvent;
+                SmartCard.DataEvent += SmartCard_DataEvent;
                 // Open, claim, enable and then arm data events; any failure stops here, records
                 // the message and leaves _DeviceName unchanged.
                 SmartCard.Open(deviceName);
@@ -131,9 +133,21 @@ namespace Briradex.DynamicRetail.PosDevices
             SmartCard.DataEventEnabled = true;
         }
 
+        /// <summary>
+        /// A session that registers again moves to the end and so takes the card data.
+        /// </summary>
+        public void Register(int sessionId)
+        {
+            if (!string.IsNullOrEmpty(_DeviceName))
+            {
+                RegisteredSessions.Remove(sessionId);
+                RegisteredSessions.Add(sessionId);
+            }
+        }
+
         public void Unregister(int sessionId)
         {
-            if (_SessionId != 0)
+            if (!string.IsNullOrEmpty(_DeviceName))
             {
                 if (RegisteredSessions.Contains(sessionId))
                     RegisteredSessions.Remove(sessionId);

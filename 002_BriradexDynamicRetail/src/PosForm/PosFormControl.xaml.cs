@@ -118,7 +118,7 @@ namespace Briradex.DynamicRetail.PosForm
                 new MenuItem
                     {
                         Command = ApplicationCommands.Copy,
-                        Icon = new Image { Source = Briradex.DynamicRetail.PosForm.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.CopyHS) },
+                        Icon = new Image { Source = Briradex.DynamicRetail.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.CopyHS) },
                         CommandTarget = this
                     };
             menu.Items.Add(menuItemCopy);
@@ -127,7 +127,7 @@ namespace Briradex.DynamicRetail.PosForm
                 new MenuItem
                 {
                     Command = ApplicationCommands.Cut,
-                    Icon = new Image { Source = Briradex.DynamicRetail.PosForm.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.CutHS) },
+                    Icon = new Image { Source = Briradex.DynamicRetail.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.CutHS) },
                     CommandTarget = this
                 };
             menu.Items.Add(menuItemCut);
@@ -136,7 +136,7 @@ namespace Briradex.DynamicRetail.PosForm
                 new MenuItem
                 {
                     Command = ApplicationCommands.Paste,
-                    Icon = new Image { Source = Briradex.DynamicRetail.PosForm.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.PasteHS) },
+                    Icon = new Image { Source = Briradex.DynamicRetail.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.PasteHS) },
                     CommandTarget = this
                 };
             menu.Items.Add(menuItemPaste);
@@ -145,7 +145,7 @@ namespace Briradex.DynamicRetail.PosForm
                 new MenuItem
                 {
                     Command = ApplicationCommands.Delete,
-                    Icon = new Image { Source = Briradex.DynamicRetail.PosForm.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.DeleteHS) },
+                    Icon = new Image { Source = Briradex.DynamicRetail.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.DeleteHS) },
                     CommandTarget = this
                 };
             menu.Items.Add(menuItemDelete);
@@ -154,7 +154,7 @@ namespace Briradex.DynamicRetail.PosForm
                 new MenuItem
                 {
                     Command = ApplicationCommands.Properties,
-                    Icon = new Image { Source = Briradex.DynamicRetail.PosForm.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.Properties) },
+                    Icon = new Image { Source = Briradex.DynamicRetail.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.Properties) },
                     CommandTarget = this
                 };
             menu.Items.Add(menuItemProperties);
@@ -169,7 +169,7 @@ namespace Briradex.DynamicRetail.PosForm
                 new MenuItem
                 {
                     Command = ApplicationCommands.New,
-                    Icon = new Image { Source = Briradex.DynamicRetail.PosForm.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.NewButton) },
+                    Icon = new Image { Source = Briradex.DynamicRetail.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.NewButton) },
                     CommandTarget = this
                 };
             menu.Items.Add(menuItemNew);
@@ -178,7 +178,7 @@ namespace Briradex.DynamicRetail.PosForm
                 new MenuItem
                 {
                     Command = ApplicationCommands.Paste,
-                    Icon = new Image { Source = Briradex.DynamicRetail.PosForm.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.PasteHS) },
+                    Icon = new Image { Source = Briradex.DynamicRetail.General.FromDrawingImage(Briradex.DynamicRetail.Properties.Resources.PasteHS) },
                     CommandTarget = this
                 };
             menu.Items.Add(menuItemPaste);
@@ -841,7 +841,8 @@ namespace Briradex.DynamicRetail.PosForm
             Button button = sender as Button;
             // While a caller is waiting, the click only records the answer and ends the wait.
             // Otherwise it is passed to the host through ClickMessageButton with id -1 and the
-            // button content, or the button name when the content is null.
+            // button's caption (the text of its TextBlock), or the button name when the content is
+            // null.
             if (_WaitingForButtonClick)
             {
                 // Only the left button counts as "yes", so a lone right-hand button (as Message
@@ -856,7 +857,7 @@ namespace Briradex.DynamicRetail.PosForm
                 {
                     string content = "";
                     if (button.Content != null)
-                        content = button.Content.ToString();
+                        content = (button.Content is TextBlock) ? ((TextBlock)button.Content).Text : button.Content.ToString();
                     else
                         content = button.Name;
                     ClickMessageButton(sender, new DataReceivedEventArgs(-1, content));
@@ -882,7 +883,7 @@ namespace Briradex.DynamicRetail.PosForm
             bool flag = false;
             // Every child of the panel must be a PosTouchPage. Existing pages are only shown or
             // collapsed.
-            foreach (Control control in panel.Children)
+            foreach (UIElement control in panel.Children)
             {
                 PosTouchPage page2 = (PosTouchPage)control;
                 if ((page2.TouchLayout.ToUpperInvariant() == layout) && (page2.PageIndex == pageIndex))
@@ -922,10 +923,11 @@ namespace Briradex.DynamicRetail.PosForm
                         page.Visibility = Visibility.Visible;
                         page.PosButtonClick += page_PosButtonClick;
                         panel.Children.Add(page);
+                        flag = true;
                     }
                 }
             }
-            return false;
+            return flag;
         }
 
         void page_PosButtonClick(object sender, TouchButtonEventArgs e)
@@ -935,7 +937,7 @@ namespace Briradex.DynamicRetail.PosForm
 
         public PosButton SetButtonVisibility(PosTouchPanel panel, string layout, int pageIndex, int buttonIndex, bool visibility)
         {
-            foreach (Control control in panel.Children)
+            foreach (UIElement control in panel.Children)
             {
                 PosTouchPage page = control as PosTouchPage;
                 // TouchLayout is compared case-sensitively. Pages created by LoadPage store it
@@ -963,7 +965,7 @@ namespace Briradex.DynamicRetail.PosForm
 
         public PosButton SetButtonContent(PosTouchPanel panel, string layout, int pageIndex, int buttonIndex, string xamlContent)
         {
-            foreach (Control control in panel.Children)
+            foreach (UIElement control in panel.Children)
             {
                 PosTouchPage page = control as PosTouchPage;
                 if ((page.TouchLayout == layout) && (page.PageIndex == pageIndex))
@@ -1195,23 +1197,23 @@ namespace Briradex.DynamicRetail.PosForm
             // Panels get only a background; other Controls get both colours.
             if (panel != null)
             {
-                panel.Background = Briradex.DynamicRetail.PosForm.General.ConvertToBrush(backgroundcolor);
+                panel.Background = Briradex.DynamicRetail.General.ConvertToBrush(backgroundcolor);
             }
             else
             {
                 Control control = element as Control;
                 if (control != null)
                 {
-                    control.Foreground = Briradex.DynamicRetail.PosForm.General.ConvertToBrush(foregroundcolor);
-                    control.Background = Briradex.DynamicRetail.PosForm.General.ConvertToBrush(backgroundcolor);
+                    control.Foreground = Briradex.DynamicRetail.General.ConvertToBrush(foregroundcolor);
+                    control.Background = Briradex.DynamicRetail.General.ConvertToBrush(backgroundcolor);
                 }
                 else
                 {
                     UserControl uc = element as UserControl;
                     if (uc != null)
                     {
-                        uc.Foreground = Briradex.DynamicRetail.PosForm.General.ConvertToBrush(foregroundcolor);
-                        uc.Background = Briradex.DynamicRetail.PosForm.General.ConvertToBrush(backgroundcolor);
+                        uc.Foreground = Briradex.DynamicRetail.General.ConvertToBrush(foregroundcolor);
+                        uc.Background = Briradex.DynamicRetail.General.ConvertToBrush(backgroundcolor);
                     }
                 }
             }

@@ -157,13 +157,13 @@ namespace Briradex.DynamicRetail.RtcAddIns
                 switch (line.Alignment)
                 {
                     case 0:
-                        txt.TextAlignment = TextAlignment.Justify;
+                        txt.TextAlignment = TextAlignment.Left;
                         break;
                     case 1:
-                        txt.TextAlignment = TextAlignment.Justify;
+                        txt.TextAlignment = TextAlignment.Center;
                         break;
                     case 2:
-                        txt.TextAlignment = TextAlignment.Justify;
+                        txt.TextAlignment = TextAlignment.Right;
                         break;
                 }
                 txt.Text = line.Text;

@@ -1,9 +1,7 @@
 using System;
 namespace Briradex.DynamicRetail.RtcAddIns
 {
-    using Briradex.DynamicRetail.AddIn;
     using Briradex.DynamicRetail.Controls;
-    using Briradex.DynamicRetail.xmlSettings;
     using Microsoft.Dynamics.Framework.UI.Extensibility;
     using Microsoft.Dynamics.Framework.UI.Extensibility.WinForms;
     using System;

@@ -163,13 +163,13 @@ namespace Briradex.DynamicRetail.RtcAddIns
                         var PrefixCount = inbuf[1];
 
                         var lowerValue = PrefixCode - 128;
-                        var upperValue = (PrefixCode - 2) * 128 + 256;
-                        var extendedLength = upperValue + lowerValue - 256;
+                        var upperValue = (PrefixCount - 2) * 128 + 256;
+                        var extendedLength = upperValue + lowerValue;
 
                         if (inbuf.Length >= extendedLength + 2)
                         {
                             buffer = new byte[extendedLength];
-                            System.Buffer.BlockCopy(inbuf, 1, buffer, 0, extendedLength);
+                            System.Buffer.BlockCopy(inbuf, 2, buffer, 0, extendedLength);
                             inbuf = buffer;
                         }
                     }

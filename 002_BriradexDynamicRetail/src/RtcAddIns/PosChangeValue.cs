@@ -43,7 +43,8 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             get
             {
-                return base.Value;
+                // Returns live typing, which may differ from base.Value until it is stored.
+                return changeValue.TextBoxValue;
             }
             set
             {
