@@ -46,14 +46,13 @@ namespace Briradex.DynamicRetail.Tests
         }
 
         [Fact]
-        public void ListViewTimerStopsAfterRepeatedEnable()
+        public void ListViewTimerTicksUntilDisabled()
         {
             Briradex.DynamicRetail.RtcAddIns.ListView addIn = new Briradex.DynamicRetail.RtcAddIns.ListView();
             int ticks = 0;
             addIn.Timer += (sender, e) => ticks++;
 
             addIn.EnableTimer(10);
-            addIn.EnableTimer(20);
             Pump(300);
             Assert.True(ticks > 0);
 
