@@ -35,40 +35,44 @@ namespace Briradex.DynamicRetail.Properties {
             }
         }
         
+        private static System.Drawing.Bitmap GetBitmap(string name) {
+            return new System.Drawing.Bitmap(new System.IO.MemoryStream((byte[])ResourceManager.GetObject(name, resourceCulture)));
+        }
+        
         internal static System.Drawing.Bitmap CopyHS {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("CopyHS", resourceCulture); }
+            get { return GetBitmap("CopyHS"); }
         }
         
         internal static System.Drawing.Bitmap CutHS {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("CutHS", resourceCulture); }
+            get { return GetBitmap("CutHS"); }
         }
         
         internal static System.Drawing.Bitmap PasteHS {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("PasteHS", resourceCulture); }
+            get { return GetBitmap("PasteHS"); }
         }
         
         internal static System.Drawing.Bitmap DeleteHS {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("DeleteHS", resourceCulture); }
+            get { return GetBitmap("DeleteHS"); }
         }
         
         internal static System.Drawing.Bitmap Properties {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("Properties", resourceCulture); }
+            get { return GetBitmap("Properties"); }
         }
         
         internal static System.Drawing.Bitmap NewButton {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("NewButton", resourceCulture); }
+            get { return GetBitmap("NewButton"); }
         }
         
         internal static System.Drawing.Bitmap Enter {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("Enter", resourceCulture); }
+            get { return GetBitmap("Enter"); }
         }
         
         internal static System.Drawing.Bitmap White_Ananas {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("White_Ananas", resourceCulture); }
+            get { return GetBitmap("White_Ananas"); }
         }
         
         internal static System.Drawing.Bitmap White_Ananas_small {
-            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("White_Ananas_small", resourceCulture); }
+            get { return GetBitmap("White_Ananas_small"); }
         }
         
         /// <summary>
