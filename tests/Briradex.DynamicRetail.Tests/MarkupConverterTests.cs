@@ -26,6 +26,11 @@ namespace Briradex.DynamicRetail.Tests
                 "<html><body>\n<p>Hello  <b>bold</b>\n and <i>italic</i> </p><p>Second</p>\n<ul><li>one</li> <li>two</li></ul></body></html>"));
 
             Assert.Equal("<html><body><p>Hello <b>bold</b> and <i>italic</i></p><p>Second</p><ul><li>one</li><li>two</li></ul></body></html>", html);
+
+            // Rows outside a tbody are kept even when their cells are empty or hold only an image.
+            XmlDocument table = LoadXaml(converter.ConvertHtmlToXaml(
+                "<table><tr><td>a</td></tr><tr><td></td></tr><tr><td><img src=\"x.png\"></td></tr><tr><td>b</td></tr></table>"));
+            Assert.Equal(4, table.GetElementsByTagName("TableRow").Count);
         }
 
         [Fact]
@@ -78,6 +83,10 @@ namespace Briradex.DynamicRetail.Tests
             Assert.Equal("<html><body style=\"color:#000000;font-size:12px;\"><p><b><span style=\"color:#FF0000;\">red</span></b> plain <b>b<span style=\"font-weight:normal;\">n</span></b></p>"
                 + "<table><tbody><tr><td style=\"font-style:italic;\">cell</td></tr></tbody></table>"
                 + "<ol><li><p>x</p><p>y</p></li></ol></body></html>", html);
+
+            // Without xml:space="preserve" (a FlowDocument) a space-only run is still kept.
+            Assert.Equal("<html><body><p>a <b>b</b></p></body></html>", converter.ConvertXamlToHtml("<FlowDocument xmlns=\"" + XamlNamespace + "\">"
+                + "<Paragraph><Run>a</Run><Run> </Run><Run FontWeight=\"Bold\">b</Run></Paragraph></FlowDocument>"));
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Briradex.DynamicRetail.PosForm
             : base(el)
         {
             _AdornerBrush = adornerBrush;
+            // The shade only shows that the form is disabled; clicks pass through it.
+            IsHitTestVisible = false;
         }
 
         /// <summary>

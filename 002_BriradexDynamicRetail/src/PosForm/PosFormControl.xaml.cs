@@ -98,7 +98,7 @@ namespace Briradex.DynamicRetail.PosForm
                 else
                 {
                     TouchArea.ContextMenu = null;
-                    foreach (Control control in TouchArea.Children)
+                    foreach (FrameworkElement control in TouchArea.Children)
                     {
                         if (control as PosButton != null)
                         {
@@ -1254,7 +1254,12 @@ namespace Briradex.DynamicRetail.PosForm
                 element.Visibility = (width > 0 && height > 0) ? Visibility.Visible : Visibility.Collapsed;
                 if (element.Visibility == Visibility.Visible)
                 {
-                    SetElementColor(element, foregroundcolor, backgroundcolor);
+                    // A background image set by FACTBOXBACKGROUNDIMAGE is kept; only the
+                    // foreground colour is applied then.
+                    if (!hasBackgroundImage)
+                        SetElementColor(element, foregroundcolor, backgroundcolor);
+                    else if (element is Control)
+                        ((Control)element).Foreground = Briradex.DynamicRetail.General.ConvertToBrush(foregroundcolor);
                     SetElementBounds(element, left, top, width, height);
                 }
             }
@@ -1293,6 +1298,9 @@ namespace Briradex.DynamicRetail.PosForm
         {
             FormPanel.Visibility = Visibility.Collapsed;
             ScreenLock.Visibility = Visibility.Visible;
+            ScreenLockImage.Source = Logo.Source;
+            ScreenLockText1.Text = name;
+            ScreenLockText2.Text = link;
             MoveLockScreenLogoAround();
             // The logo moves every 10 seconds while the screen is locked.
             ScreenLockTimer.Interval = new TimeSpan(0, 0, 10);

@@ -106,7 +106,8 @@ namespace Briradex.DynamicRetail.PosForm
             listView1.ItemsSource = table.DefaultView;
             table.Locale = System.Globalization.CultureInfo.InvariantCulture;
 
-            FindScrollViewer();
+            // The ScrollViewer exists only once the list has its template.
+            listView1.Loaded += delegate { FindScrollViewer(); };
         }
 
         private void FindScrollViewer()

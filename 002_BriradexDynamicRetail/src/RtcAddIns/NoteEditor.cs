@@ -112,7 +112,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
                 {
                     char length = (char)s.Length;
                     s = string.Format("{0}{1}", length, s);
-                    byte[] buf = System.Text.Encoding.UTF8.GetBytes(s);
+                    byte[] buf = General.String2ByteArray(s);
                     s = Convert.ToBase64String(buf);
                 }
                 else

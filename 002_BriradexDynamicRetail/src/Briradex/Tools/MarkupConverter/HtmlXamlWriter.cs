@@ -126,7 +126,7 @@ namespace Briradex.Tools.MarkupConverter
                     loose.Clear();
                     WriteItem(node.ChildNodes, level, (XmlElement)node);
                 }
-                else if (!string.IsNullOrWhiteSpace(node.InnerText) && !DroppedTags.Contains(" " + node.Name + " "))
+                else if ((node.Name == "tr" || !string.IsNullOrWhiteSpace(node.InnerText)) && !DroppedTags.Contains(" " + node.Name + " "))
                 {
                     loose.Add(node);
                 }

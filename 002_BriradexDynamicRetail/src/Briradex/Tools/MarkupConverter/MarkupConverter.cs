@@ -38,7 +38,7 @@ namespace Briradex.Tools.MarkupConverter
         /// </summary>
         public string ConvertXamlToHtml(string xamlText)
         {
-            XmlDocument xaml = new XmlDocument();
+            XmlDocument xaml = new XmlDocument { PreserveWhitespace = true };
             xaml.LoadXml(xamlText);
             Format format = Format.Read(xaml.DocumentElement, new Format());
             StringBuilder html = new StringBuilder();
