@@ -46,7 +46,7 @@ namespace Briradex.Tools.MarkupConverter
                 rawTextTag = null;
                 return Take(end < 0 ? html.Length : end, 0, HtmlTokenType.Text, false);
             }
-            if (string.CompareOrdinal(html, position, "<!--", 0, 4) == 0)
+            if (IsAt(position, "<!--"))
             {
                 position += 4;
                 end = html.IndexOf("-->", position, StringComparison.Ordinal);

@@ -84,7 +84,7 @@ namespace Briradex.Tools.MarkupConverter
                     continue;
                 }
                 ClosePar();
-                if (name == " p " || (name.Length == 4 && name[1] == 'h' && name[2] >= '1' && name[2] <= '6'))
+                if (name == " p " || IsHeading(element.Name))
                 {
                     OpenPar(Attributes(element));
                     foreach (XmlNode child in element.ChildNodes)
@@ -269,6 +269,11 @@ namespace Briradex.Tools.MarkupConverter
                     writer.WriteAttributeString(attribute.Key, attribute.Value);
         }
 
+        private static bool IsHeading(string name)
+        {
+            return name.Length == 2 && name[0] == 'h' && name[1] >= '1' && name[1] <= '6';
+        }
+
         private static bool HasBlock(XmlElement element)
         {
             foreach (XmlNode descendant in element.GetElementsByTagName("*"))
@@ -287,7 +292,7 @@ namespace Briradex.Tools.MarkupConverter
         {
             Dictionary<string, string> attributes = new Dictionary<string, string>();
             string name = element.Name;
-            bool heading = name.Length == 2 && name[0] == 'h' && name[1] >= '1' && name[1] <= '6';
+            bool heading = IsHeading(name);
             if (name == "b" || name == "strong" || name == "th" || heading)
                 attributes["FontWeight"] = "Bold";
             if (heading)
