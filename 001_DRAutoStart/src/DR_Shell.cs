@@ -45,7 +45,7 @@ namespace DR_AutoStart
         [System.Runtime.InteropServices.DllImportAttribute("kernel32.dll", EntryPoint = "GetCurrentProcess")]
         private static extern System.IntPtr GetCurrentProcess();
 
-        [System.Runtime.InteropServices.DllImportAttribute("advapi32.dll", EntryPoint = "LookupPrivilegeValue")]
+        [System.Runtime.InteropServices.DllImportAttribute("advapi32.dll", EntryPoint = "LookupPrivilegeValue", SetLastError = true)]
         [return:System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Bool)]
         private static extern bool LookupPrivilegeValue(
             [System.Runtime.InteropServices.InAttribute()] string lpSystemName,
@@ -353,7 +353,16 @@ namespace DR_AutoStart
             Retailclient.StartInfo.FileName = commandLine;
             Retailclient.StartInfo.Arguments = commandLineParameters;
 
-            Retailclient.Start();
+            try
+            {
+                Retailclient.Start();
+            }
+            catch (Exception error)
+            {
+                // No or no such client in customSettings.config: say so, and the shell stays.
+                MessageBox.Show(error.Message, "Dynamic Retail", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             // WaitForExit blocks the UI thread, so the clock and buttons stop until the client
             // exits. After that the window is brought back to the front.
             Retailclient.WaitForExit();
@@ -409,25 +418,26 @@ namespace DR_AutoStart
 
         private void Explorer_Click(object sender, RoutedEventArgs e)
 		{
-			RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon", true);
-			string strOldShell = key.GetValue ("Shell", "") as string;
-			// If nothing was ever saved, the default here is an empty string, so Shell is set to
-			// empty and Process.Start has no file name.
-			string strOriginalShell = key.GetValue ("Shell.DynamicRetail.Save", "") as string;
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon", true))
+			{
+				string strOldShell = key.GetValue ("Shell", "") as string;
+				// If nothing was ever saved, the original shell is Windows' own, explorer.exe.
+				string strOriginalShell = key.GetValue ("Shell.DynamicRetail.Save", "explorer.exe") as string;
 
-			// Set Shell back to Explorer
-			key.SetValue ("Shell", strOriginalShell);
+				// Set Shell back to Explorer
+				key.SetValue ("Shell", strOriginalShell);
 
-			// Start Explorer
-			Process Explorer = new Process();
-			Explorer.StartInfo.FileName = strOriginalShell;
+				// Start Explorer
+				Process Explorer = new Process();
+				Explorer.StartInfo.FileName = strOriginalShell;
 
-			Explorer.Start();
-			// The old shell value is restored only after the started shell reaches input idle.
-			Explorer.WaitForInputIdle();
+				Explorer.Start();
+				// The old shell value is restored only after the started shell reaches input idle.
+				Explorer.WaitForInputIdle();
 
-			// Set Shell back to DynamicRetail Shell
-			key.SetValue ("Shell", strOldShell);
+				// Set Shell back to DynamicRetail Shell
+				key.SetValue ("Shell", strOldShell);
+			}
 
             ClosingWithCommand = true;
             Close();
@@ -444,30 +454,33 @@ namespace DR_AutoStart
 		private bool InstallAsShell(bool install)
 		{
 
-			RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon", true);
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon", true))
+			{
 
-			string strOldShell = key.GetValue ("Shell", "") as string;
-			string strOldSchell = key.GetValue ("Shell.DynamicRetail.Save", "") as string;
+				string strOldShell = key.GetValue ("Shell", "") as string;
+				string strOldSchell = key.GetValue ("Shell.DynamicRetail.Save", "") as string;
 
-            // Find the name of our executable
-            Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
-            // Install
-            if (install == true) {
-                key.SetValue ("Shell", entryAssembly.Location);
+                // Find the name of our executable
+                Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
+                // Install
+                if (install == true) {
+                    key.SetValue ("Shell", entryAssembly.Location);
 
-                // The save is written only when none exists yet, so installing twice does not
-                // overwrite the saved original shell with this program's own path.
-                if (string.IsNullOrEmpty (strOldSchell)) {
-                    key.SetValue ("Shell.DynamicRetail.Save", strOldShell);
-                }
-            } else {
-                // Uninstall needs a saved shell. If there is none, it throws, and the command-line
-                // handler turns that into exit code 17.
-                if (!string.IsNullOrEmpty (strOldSchell)) {
-                    key.SetValue ("Shell", strOldSchell);
-                    key.DeleteValue ("Shell.DynamicRetail.Save");
-                } else
-                    throw new Exception ("No Save of Shell found, uninstallation failed");
+                    // The save is written only when none exists yet, so installing twice does not
+                    // overwrite the saved original shell with this program's own path.
+                    if (string.IsNullOrEmpty (strOldSchell)) {
+                        key.SetValue ("Shell.DynamicRetail.Save", strOldShell);
+                    }
+                } else {
+                    // Uninstall needs a saved shell. If there is none, it throws, and the command-line
+                    // handler turns that into exit code 17.
+                    if (!string.IsNullOrEmpty (strOldSchell)) {
+                        key.SetValue ("Shell", strOldSchell);
+                        key.DeleteValue ("Shell.DynamicRetail.Save");
+                    } else
+                        throw new Exception ("No Save of Shell found, uninstallation failed");
+				}
+
 			}
 
 			return true;

@@ -280,7 +280,7 @@ namespace Briradex.DynamicRetail
                     while (FileIsLocked(e.FullPath))
                     { Thread.Sleep(300); }
 
-                    fileChanged(sender, new FileEventArgs(e.Name));
+                    fileChanged?.Invoke(sender, new FileEventArgs(e.Name));
                 }
             }
         }
@@ -300,7 +300,7 @@ namespace Briradex.DynamicRetail
                     while (FileIsLocked(e.FullPath))
                     { Thread.Sleep(300); }
 
-                    fileRenamed(sender, new FileEventArgs(e.Name));
+                    fileRenamed?.Invoke(sender, new FileEventArgs(e.Name));
                 }
             }
         }
@@ -315,7 +315,7 @@ namespace Briradex.DynamicRetail
                 // There is no existence or lock check, because the file is already gone.
                 if (e.ChangeType == WatcherChangeTypes.Deleted)
                 {
-                    fileDeleted(sender, new FileEventArgs(e.Name));
+                    fileDeleted?.Invoke(sender, new FileEventArgs(e.Name));
                 }
             }
 
@@ -336,7 +336,7 @@ namespace Briradex.DynamicRetail
                     while (FileIsLocked(e.FullPath))
                     { Thread.Sleep(300); }
 
-                    fileCreated(sender, new FileEventArgs(e.Name));
+                    fileCreated?.Invoke(sender, new FileEventArgs(e.Name));
                 }
             }
         }
@@ -346,9 +346,8 @@ namespace Briradex.DynamicRetail
         /// </summary>
         public static bool FileIsLocked(string fileName)
         {
-            // Any IOException counts as locked, including a missing file, since
-            // FileNotFoundException derives from IOException. Access-denied raises
-            // UnauthorizedAccessException, which is not caught.
+            // Any IOException but a missing file counts as locked. A missing or read-only file is
+            // not locked, so the watcher's handlers stop waiting for it.
             bool result = false;
             FileStream stream = null;
 
@@ -357,6 +356,12 @@ namespace Briradex.DynamicRetail
                 // Read/write access with FileShare.None fails if any other handle is open, even a
                 // read-only one.
                 stream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+            }
+            catch (FileNotFoundException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
             }
             catch (IOException)
             {

@@ -74,6 +74,7 @@ namespace Dynamic_Retail_Suite_Setup
             // This blocks the UI thread until the installer exits, so the menu does not respond
             // until then.
             P.WaitForExit();
+            P.Dispose();
             // is window hidden? show. 
             if(this.IsVisible ==false)
             {

@@ -98,5 +98,35 @@ namespace Briradex.DynamicRetail.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void SerializerRefusesAFileThatHoldsNoLayout()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                Serializer.SerializeObject(file, new System.Collections.ArrayList { "SALES" });
+                Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Serializer.DeserializeObject(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        class Sale
+        {
+            public string Text { get { return Item + " x" + Quantity; } }
+            public string Item { get; set; }
+            public int Quantity { get; set; }
+        }
+
+        [Fact]
+        public void CopyPropertyValuesCopiesPastAReadOnlyProperty()
+        {
+            Sale copy = new Sale();
+            Serializer.CopyPropertyValues(new Sale { Item = "Milk", Quantity = 2 }, copy);
+            Assert.Equal("Milk x2", copy.Text);
+        }
     }
 }

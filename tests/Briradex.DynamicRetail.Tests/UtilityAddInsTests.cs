@@ -136,5 +136,35 @@ namespace Briradex.DynamicRetail.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void WatchFolderStopsWaitingForAFileDeletedWhileHeldOpen()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (FileSystem fileSystem = new FileSystem())
+                using (SemaphoreSlim created = new SemaphoreSlim(0))
+                {
+                    fileSystem.FileCreated += (sender, e) => created.Release();
+                    Assert.True(fileSystem.WatchFolder(folder));
+
+                    string gone = Path.Combine(folder, "gone.txt");
+                    using (new FileStream(gone, FileMode.Create, FileAccess.ReadWrite, FileShare.Delete))
+                    {
+                        // The watcher waits for the file while it is held open.
+                        Thread.Sleep(1000);
+                        File.Delete(gone);
+                    }
+
+                    Assert.True(created.Wait(10000));
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
