@@ -87,6 +87,9 @@ namespace Briradex.DynamicRetail.Tests
             // Without xml:space="preserve" (a FlowDocument) a space-only run is still kept.
             Assert.Equal("<html><body><p>a <b>b</b></p></body></html>", converter.ConvertXamlToHtml("<FlowDocument xmlns=\"" + XamlNamespace + "\">"
                 + "<Paragraph><Run>a</Run><Run> </Run><Run FontWeight=\"Bold\">b</Run></Paragraph></FlowDocument>"));
+
+            // XAML cut short fails in the caller, not on the converter's thread.
+            Assert.Throws<XmlException>(() => converter.ConvertXamlToHtml("<Section xmlns=\"" + XamlNamespace + "\"><Paragraph>"));
         }
     }
 }

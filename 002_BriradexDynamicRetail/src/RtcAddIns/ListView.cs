@@ -72,6 +72,8 @@ namespace Briradex.DynamicRetail.RtcAddIns
         [ApplicationVisible]
         public void EnableTimer(int milliseconds)
         {
+            // A timer from an earlier call is stopped, since DisableTimer reaches only the last one.
+            if (_Timer != null) _Timer.Dispose();
             _Timer = new System.Windows.Forms.Timer();
             _Timer.Tick += new EventHandler(_Timer_Tick);
             _Timer.Interval = milliseconds;

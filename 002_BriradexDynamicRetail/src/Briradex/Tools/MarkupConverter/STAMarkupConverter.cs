@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 
 namespace Briradex.Tools.MarkupConverter
@@ -40,14 +41,19 @@ namespace Briradex.Tools.MarkupConverter
         /// <summary>
         /// Runs the conversion on a new STA thread and blocks the caller until it ends; each call
         /// creates one thread. The result comes back through the shared data object, which is read
-        /// only after Join. All calls on this object share one converter instance.
+        /// only after Join; an error of the conversion comes back the same way and is thrown here.
+        /// All calls on this object share one converter instance.
         /// </summary>
         private string Convert(string source, Conversion format)
         {
             Thread thread;
 
             // Converter needs to be in a STAThread to avoid to be a faulty state
-            thread = new Thread(ConvertInSTAThread);
+            thread = new Thread(data =>
+            {
+                try { ConvertInSTAThread(data); }
+                catch (Exception error) { ((ConvertThreadData)data).Error = error; }
+            });
             ConvertThreadData threadData = new ConvertThreadData
             {
                 InputText = source,
@@ -62,6 +68,8 @@ namespace Briradex.Tools.MarkupConverter
             // Waiting the end of the treatment
             thread.Join();
 
+            if (threadData.Error != null)
+                ExceptionDispatchInfo.Capture(threadData.Error).Throw();
             return threadData.OutputText;
         }
 
@@ -105,6 +113,7 @@ namespace Briradex.Tools.MarkupConverter
             public string InputText { get; set; }
             public string OutputText { get; set; }
             public Conversion Convert { get; set; }
+            public Exception Error { get; set; }
         }
     }
 }
