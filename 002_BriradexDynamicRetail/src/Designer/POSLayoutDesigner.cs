@@ -88,6 +88,9 @@ namespace Briradex.DynamicRetail.Designer
                         // Each new adorner gets its own handler, so grid position and sizing
                         // readouts follow the mouse only while it is over the current selection.
                         _Adorner.PreviewMouseMove += new MouseEventHandler(newTabItem_PreviewMouseMove);
+                        // A release over the adorner does not pass the page, so the adorner passes
+                        // it on and the press's held-back change events are released.
+                        _Adorner.PreviewMouseUp += new MouseButtonEventHandler(TouchScreenDesigner_PreviewMouseUp);
                     }
                 }
             }
@@ -278,11 +281,11 @@ namespace Briradex.DynamicRetail.Designer
 
         public TouchButton CreateButton(TouchButtonPropertyBag bag)
         {
-            // CreateButton can return null on failure, and then ApplyPropertyBag throws
-            // NullReferenceException.
+            // CreateButton gives null on a failure it has already shown; so does this one then.
             if (bag == null) throw new ArgumentNullException("bag");
             TouchButton button = CreateButton(bag.PageIndex, bag.Index);
-            button.ApplyPropertyBag(bag, false);
+            if (button != null)
+                button.ApplyPropertyBag(bag, false);
             return button;
         }
 

@@ -75,7 +75,8 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
              // Fails if the designer was not created in CreateControl.
              TouchButton _button = this._Designer.CreateButton(pageIndex, buttonId);
-            return _button.PropertyBag;
+            // A failure the designer has already shown gives null.
+            return _button == null ? null : _button.PropertyBag;
         }
 
         [ApplicationVisible]
