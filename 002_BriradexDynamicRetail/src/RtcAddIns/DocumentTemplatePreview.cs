@@ -48,11 +48,19 @@ namespace Briradex.DynamicRetail.RtcAddIns
             lv.VerticalAlignment = System.Windows.VerticalAlignment.Top;
             lv.Margin = new System.Windows.Thickness(10.0);
             _host.BackColor = System.Drawing.SystemColors.AppWorkspace;
-            LoadFinished(this, new RoutedEventArgs());
+            // LoadFinished waits until the host shows the control, when it has subscribed.
+            _host.HandleCreated += new EventHandler(_host_HandleCreated);
             // The handler is attached only after the host is built, so every later change in the
             // panel's height drives the size requested from the client.
             lv.SizeChanged += new SizeChangedEventHandler(lv_SizeChanged);
             return _host;
+        }
+
+        void _host_HandleCreated(object sender, EventArgs e)
+        {
+            _host.HandleCreated -= new EventHandler(_host_HandleCreated);
+            if (LoadFinished != null)
+                LoadFinished(this, new RoutedEventArgs());
         }
 
         void lv_SizeChanged(object sender, SizeChangedEventArgs e)

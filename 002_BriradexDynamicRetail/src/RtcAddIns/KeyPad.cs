@@ -72,13 +72,19 @@ namespace Briradex.DynamicRetail.RtcAddIns
             _keyPadControl = new NumKeyPadControl(0, false);
             _keyPadControl.Dock = DockStyle.Fill;
 
-            // LoadFinished is raised with no null check, so creating the control throws if no
-            // handler is subscribed.
-            LoadFinished(this, new System.Windows.RoutedEventArgs());
+            // LoadFinished waits until the host shows the pad, when it has subscribed.
+            _keyPadControl.HandleCreated += new System.EventHandler(_keyPadControl_HandleCreated);
 
             // Initial sizes: width 400 with bounds 400 to 800, height 300 with bounds 300 to 600.
             base.ApplySize(new DisplaySize(400, 400, 800), new DisplaySize(300, 300, 600));
             return _keyPadControl;
+        }
+
+        void _keyPadControl_HandleCreated(object sender, System.EventArgs e)
+        {
+            _keyPadControl.HandleCreated -= new System.EventHandler(_keyPadControl_HandleCreated);
+            if (LoadFinished != null)
+                LoadFinished(this, new System.Windows.RoutedEventArgs());
         }
 
         protected override void OnVisibleChanged(bool visible)

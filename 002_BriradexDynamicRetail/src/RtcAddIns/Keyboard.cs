@@ -58,8 +58,8 @@ namespace Briradex.DynamicRetail.RtcAddIns
             _keyboardControl = new KeyboardControl();
             _keyboardControl.Dock = DockStyle.Fill;
 
-            // Raised without a null check, so a missing subscriber makes creation throw.
-            LoadFinished(this, new System.Windows.RoutedEventArgs());
+            // LoadFinished waits until the host shows the keyboard, when it has subscribed.
+            _keyboardControl.HandleCreated += new EventHandler(_keyboardControl_HandleCreated);
 
             // Width starts at 800 and may grow up to General.ScreenWidth; height stays between 300
             // and 600.
@@ -67,6 +67,13 @@ namespace Briradex.DynamicRetail.RtcAddIns
 
             _keyboardControl.Resize += new EventHandler(_keyboardControl_Resize);
             return _keyboardControl;
+        }
+
+        void _keyboardControl_HandleCreated(object sender, EventArgs e)
+        {
+            _keyboardControl.HandleCreated -= new EventHandler(_keyboardControl_HandleCreated);
+            if (LoadFinished != null)
+                LoadFinished(this, new System.Windows.RoutedEventArgs());
         }
 
         void _keyboardControl_Resize(object sender, System.EventArgs e)

@@ -50,17 +50,27 @@ namespace Briradex.DynamicRetail.RtcAddIns
             // add-in's events.
             _PropertyBag.NavLookup += new EventHandler<TouchButtonEventArgs>(_PropertyBag_NavLookup);
             _PropertyBag.ValidateProperty += new EventHandler<ButtonValidateEventArgs>(_PropertyBag_ValidateProperty);
-            LoadFinished(this, new RoutedEventArgs());
+            // LoadFinished waits until the host shows the grid, when it has subscribed.
+            _ButtonProperties.HandleCreated += new EventHandler(_ButtonProperties_HandleCreated);
             return _ButtonProperties;
         }
 
+        private void _ButtonProperties_HandleCreated(object sender, EventArgs e)
+        {
+            _ButtonProperties.HandleCreated -= new EventHandler(_ButtonProperties_HandleCreated);
+            if (LoadFinished != null)
+                LoadFinished(this, new RoutedEventArgs());
+        }
+
         /// <summary>
-        /// This keeps the grid grouped by category. Switching to categorized-alphabetical or to no
-        /// sort is turned back to categorized.
+        /// This keeps the grid grouped by category. Switching to categorized-alphabetical, to
+        /// alphabetical or to no sort is turned back to categorized.
         /// </summary>
         private void _ButtonProperties_PropertySortChanged(object sender, EventArgs e)
         {
             if (_ButtonProperties.PropertySort == System.Windows.Forms.PropertySort.CategorizedAlphabetical)
+                _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
+            if (_ButtonProperties.PropertySort == System.Windows.Forms.PropertySort.Alphabetical)
                 _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
             if (_ButtonProperties.PropertySort == System.Windows.Forms.PropertySort.NoSort)
                 _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
