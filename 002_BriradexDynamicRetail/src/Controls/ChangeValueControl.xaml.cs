@@ -22,7 +22,7 @@ namespace Briradex.DynamicRetail.Controls
         }
         /// <summary>
         /// The Disposed flag makes repeated calls do nothing. Only the pad or keyboard still
-        /// referenced is disposed, because switching modes drops the other reference.
+        /// referenced is disposed here; SetKeypadVisibility disposes the one it drops.
         /// </summary>
         protected virtual void Dispose(Boolean disposing)
         {
@@ -63,13 +63,25 @@ namespace Briradex.DynamicRetail.Controls
             {
                 case KeyboardVisibility.None:
                     if (numkeypad != null)
+                    {
+                        Host.Child = null;
+                        numkeypad.Dispose();
                         numkeypad = null;
+                    }
                     if (keyboard != null)
+                    {
+                        Host.Child = null;
+                        keyboard.Dispose();
                         keyboard = null;
+                    }
                     break;
                 case KeyboardVisibility.NumKeyPad:
                     if (keyboard != null)
+                    {
+                        Host.Child = null;
+                        keyboard.Dispose();
                         keyboard = null;
+                    }
                     if (numkeypad == null)
                     {
                         // style reaches the pad only here, so a later call with a different style
@@ -86,7 +98,11 @@ namespace Briradex.DynamicRetail.Controls
                     break;
                 case KeyboardVisibility.KeyBoard:
                     if (numkeypad != null)
+                    {
+                        Host.Child = null;
+                        numkeypad.Dispose();
                         numkeypad = null;
+                    }
                     if (keyboard == null)
                     {
                         keyboard = new KeyboardControl();

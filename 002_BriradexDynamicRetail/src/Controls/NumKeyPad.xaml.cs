@@ -84,9 +84,12 @@ namespace Briradex.DynamicRetail.Controls
         public void SendKeys(string key)
         {
             // SendWait blocks until the input is processed. Running it on its own thread keeps the
-            // keypad's UI thread free while it waits.
+            // keypad's UI thread free while it waits; each thread waits for the one before, so
+            // the keys arrive in order.
+            Thread previous = sendkeythread;
             sendkeythread = new Thread(() =>
             {
+                if (previous != null) previous.Join();
                 System.Windows.Forms.SendKeys.SendWait(key);
             });
             sendkeythread.Start();
