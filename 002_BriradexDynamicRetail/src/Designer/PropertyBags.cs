@@ -794,10 +794,9 @@ namespace Briradex.DynamicRetail.Designer
         {
             get
             {
-                // An empty array counts as having data here. This differs from the button bag,
-                // where a zero-length array counts as no image. BackgroundBrush still falls back
-                // to transparent for an empty array.
-                return (_BackgroundImageData != null);
+                // As in the button bag, a zero-length array counts as no image.
+                if (_BackgroundImageData == null) return false;
+                return (_BackgroundImageData.GetLength(0) > 0);
             }
         }
 

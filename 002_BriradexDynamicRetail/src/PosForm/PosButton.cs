@@ -238,6 +238,8 @@ namespace Briradex.DynamicRetail.PosForm
                     // lines.
                     if (_PropertyBag.ShowCaption == true)
                         tb.Text = _PropertyBag.Caption.Replace('\\', '\n');
+                    else
+                        tb.Text = "";
                     // The shortcut key is appended on its own line, after the caption if one was
                     // shown.
                     if (_PropertyBag.ShowKeyInCaption == true)

@@ -204,9 +204,11 @@ namespace Briradex.DynamicRetail.PosForm
                     e.CanExecute = false;
             }
 
-            if (e.Command == ApplicationCommands.Copy || e.Command == ApplicationCommands.Cut)
+            // Copy, Cut and Properties act on the PosButton that ContextMenuItem_Executed takes
+            // from the source.
+            if (e.Command == ApplicationCommands.Copy || e.Command == ApplicationCommands.Cut || e.Command == ApplicationCommands.Properties)
             {
-                e.CanExecute = e.OriginalSource is TouchButton;
+                e.CanExecute = e.OriginalSource is PosButton;
             }
 
             if (e.Command == ApplicationCommands.Delete)
@@ -426,9 +428,10 @@ namespace Briradex.DynamicRetail.PosForm
             {
                 if (disposing)
                 {
-                    // Only the wait event is disposed; the timer and event handlers are left as
-                    // they are.
+                    // The wait event is disposed and the screen lock timer stopped; the event
+                    // handlers are left as they are.
                     mre.Dispose();
+                    ScreenLockTimer.Stop();
                 }
                 Disposed = true;
             }
@@ -1038,6 +1041,7 @@ namespace Briradex.DynamicRetail.PosForm
                                 }
 
                                 button.Content = element;
+                                return button;
                             }
                         }
                     }

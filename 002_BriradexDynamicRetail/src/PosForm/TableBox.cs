@@ -415,7 +415,8 @@ namespace Briradex.DynamicRetail.PosForm
             btn.Content = text;
             btn.Click += new RoutedEventHandler(btn_Click);
 
-            row[columnIndex] = btn;
+            // The column holds the text; the button column's cell template builds the button.
+            row[columnIndex] = btn.Content;
             if (itemArray == null)
             {
                 //First time we need to add objects
