@@ -329,7 +329,7 @@ namespace Briradex.DynamicRetail
             if (fileCreated != null)
             {
                 // A file removed before this handler runs is dropped without an event. Otherwise
-                // the handler waits, polling every 300 ms, until the writer releases the file.
+                // the handler waits, polling every 300 ms, until the writer releases or removes the file.
                 if (e.ChangeType == WatcherChangeTypes.Created && File.Exists(e.FullPath))
                 {
                     // Wait until completely created
