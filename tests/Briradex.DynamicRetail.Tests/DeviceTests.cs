@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using Briradex.DynamicRetail.PosDevices;
 using Microsoft.Win32;
 using POS.Devices;
@@ -17,7 +18,7 @@ namespace Briradex.DynamicRetail.Tests
         private const string ServiceOPOS = @"SOFTWARE\OLEforRetail\ServiceOPOS\";
         private static readonly string[] Devices =
         {
-            @"PosPrinter\Printer1", @"CashDrawer\Drawer1", @"LineDisplay\Display1",
+            @"PosPrinter\Printer1", @"PosPrinter\Printer2", @"CashDrawer\Drawer1", @"LineDisplay\Display1",
             @"MSR\Msr1", @"Keylock\Key1", @"SmartCardRW\Card1"
         };
 
@@ -56,6 +57,34 @@ namespace Briradex.DynamicRetail.Tests
         }
 
         [Fact]
+        public void PrintOnAPrinterThatCannotBeOpenedFailsAndKeepsTheLines()
+        {
+            PosPrinter printer = new PosPrinter();
+            Assert.True(printer.OpenDevice("Printer2"));
+            printer.AddReceiptLine("Kept for the next try");
+            Registry.LocalMachine.DeleteSubKey(ServiceOPOS + Devices[1]);
+            Assert.False(DismissingMessages(() => printer.Print(0, 1252)));
+            Assert.Contains("Printer2", printer.LastErrorText);
+
+            Registry.LocalMachine.CreateSubKey(ServiceOPOS + Devices[1]).Close();
+            Assert.True(printer.Print(0, 1252));
+            Assert.Equal("Kept for the next try\n", OPOSPOSPrinter.Printed("Printer2", PosPrinterSettings.PTR_S_RECEIPT));
+        }
+
+        /// <summary>
+        /// Runs the action while a timer closes the message boxes it shows.
+        /// </summary>
+        private static T DismissingMessages<T>(Func<T> action)
+        {
+            using (Timer closer = new Timer { Interval = 100 })
+            {
+                closer.Tick += (sender, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Close(); };
+                closer.Start();
+                return action();
+            }
+        }
+
+        [Fact]
         public void KickedOutDrawerIsOpened()
         {
             OPOSCashDrawer drawer = new OPOSCashDrawer();
@@ -68,6 +97,9 @@ namespace Briradex.DynamicRetail.Tests
                 Assert.False(drawer.DrawerOpened);
                 Assert.True(control.KickOut());
                 Assert.True(drawer.DrawerOpened);
+
+                control.CashDrawerStart("NoSuchDrawer");
+                Assert.False(control.KickOut());
             }
             finally
             {

@@ -55,8 +55,10 @@ namespace Briradex.DynamicRetail.PosDevices {
                     // Function: DeviceEnabled
                     CashDrawer.DeviceEnabled = true;
                 }
-                else
+                else {
+                    CashDrawer.Close();
                     return false;
+                }
             }
             else
                 return false;
@@ -86,9 +88,9 @@ namespace Briradex.DynamicRetail.PosDevices {
             return true;
         }
         /// <summary>
-        /// Each step runs only if the previous one returned OPOS_SUCCESS; the method returns true
-        /// either way. The device is fully closed before waiting, because WaitForDrawerClosed opens
-        /// and claims it again.
+        /// Each step runs only if the previous one returned OPOS_SUCCESS; when one fails, the
+        /// device is closed again and false is returned. The device is fully closed before waiting,
+        /// because WaitForDrawerClosed opens and claims it again.
         /// </summary>
         public bool KickOut(bool waitForDrawerClosed) {
             int cd = CashDrawer.Open(_DeviceName);
@@ -116,7 +118,10 @@ namespace Briradex.DynamicRetail.PosDevices {
                     }
                 }
             }
-            return true;
+            if (cd == OPOS_SUCCESS)
+                return true;
+            CloseDevice();
+            return false;
         }
 
         public bool WaitForDrawerClosed()
@@ -148,6 +153,7 @@ namespace Briradex.DynamicRetail.PosDevices {
             }
             catch (Exception ex)
             {
+                CloseDevice();
                 LastErrorText = ex.Message;
                 return false;
             }

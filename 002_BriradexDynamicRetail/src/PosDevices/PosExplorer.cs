@@ -24,6 +24,7 @@ namespace Briradex.DynamicRetail.PosDevices
                 string[] subKeyNames = rootKey.GetSubKeyNames();
                 foreach (string subKeyName in subKeyNames)
                     devices.Add(new PosDevice(deviceType, subKeyName));
+                rootKey.Close();
             }
             return devices;
         }

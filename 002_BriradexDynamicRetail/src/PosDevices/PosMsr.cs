@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using POS.Devices;
 
@@ -56,10 +57,15 @@ namespace Briradex.DynamicRetail.PosDevices
                 // Removed first so that reopening does not attach the handler twice.
                 Msr.DataEvent -= Msr_DataEvent;
                 Msr.DataEvent += Msr_DataEvent;
-                Msr.Open(deviceName);
-                // Claim waits up to 100 ms; failure throws and OpenDevice returns false with the
-                // message in LastErrorText.
-                Msr.ClaimDevice(100);
+                int resultCode = Msr.Open(deviceName);
+                // Claim waits up to 100 ms; a failed open or claim throws and OpenDevice returns
+                // false with the message in LastErrorText.
+                if (resultCode == 0 /*OPOS_SUCCESS*/)
+                    resultCode = Msr.ClaimDevice(100);
+                if (resultCode != 0)
+                    throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture,
+                                                                      Properties.Resources.ErrorOpeningDevice,
+                                                                      deviceName));
                 Msr.DeviceEnabled = true;
                 Msr.DataEventEnabled = true;
                 Msr.DataEventEnabled = true;
@@ -137,7 +143,7 @@ namespace Briradex.DynamicRetail.PosDevices
                                                                Msr.Track4Data));
                         }
                     }
-                    catch (NullReferenceException) { }
+                    catch (NullReferenceException ex) { LastErrorText = ex.Message; }
                     // The two events are raised independently, so a failure in the first does not
                     // stop the second.
                     try
@@ -153,7 +159,7 @@ namespace Briradex.DynamicRetail.PosDevices
 
                         }
                     }
-                    catch (NullReferenceException) { }
+                    catch (NullReferenceException ex) { LastErrorText = ex.Message; }
                 }
             }
             // The device turns off data events after each one it delivers; without this line only

@@ -103,7 +103,8 @@ namespace Briradex.DynamicRetail.PosDevices
 
         private bool OpenPrinter()
         {
-            // OPOS result codes are 0 on success; any other code gives false without throwing.
+            // OPOS result codes are 0 on success; any other code gives false without throwing. A
+            // device that opens but cannot be claimed is closed again.
             int success = Printer.Open(_DeviceName);
             if (success == 0)
             {
@@ -112,7 +113,11 @@ namespace Briradex.DynamicRetail.PosDevices
                 {
                     Printer.DeviceEnabled = true;
                 }
-                else return false;
+                else
+                {
+                    Printer.Close();
+                    return false;
+                }
             }
             else return false;
 
@@ -317,7 +322,8 @@ namespace Briradex.DynamicRetail.PosDevices
         }
         private void PrintProcess(object whatToPrint)
         {
-            // The result is ignored; DeviceReady decides whether anything prints.
+            // The result is ignored; DeviceReady decides whether anything prints, and the print
+            // fails when it is not ready.
             OpenPrinter();
 
             try
@@ -397,17 +403,23 @@ namespace Briradex.DynamicRetail.PosDevices
                     }
 
                 }
+                else
+                    throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture,
+                                                                      Properties.Resources.ErrorOpeningDevice,
+                                                                      _DeviceName));
             }
             catch (Exception ex)
             {
-                General.ShowMessage(string.Format(CultureInfo.InvariantCulture,
+                // The error goes on to Print, which shows it and keeps the lines for another try.
+                CloseDevice();
+                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture,
                                                   "{0}\n{1}",
                                                   Properties.Resources.ErrorPrinting,
-                                                  ex.Message));
-                LastErrorText = ex.Message;
+                                                  ex.Message), ex);
             }
 
-            // Always closed afterwards, even after an error, so the next print opens again.
+            // Always closed afterwards, after an error in the catch above, so the next print opens
+            // again.
             CloseDevice();
 
         }

@@ -63,9 +63,14 @@ namespace Briradex.DynamicRetail.PosDevices
                 SmartCard.DataEvent += SmartCard_DataEvent;
                 // Open, claim, enable and then arm data events; any failure stops here, records
                 // the message and leaves _DeviceName unchanged.
-                SmartCard.Open(deviceName);
+                int resultCode = SmartCard.Open(deviceName);
                 // Waits up to 100 ms for exclusive access before ClaimDevice fails.
-                SmartCard.ClaimDevice(100);
+                if (resultCode == 0 /*OPOS_SUCCESS*/)
+                    resultCode = SmartCard.ClaimDevice(100);
+                if (resultCode != 0)
+                    throw new InvalidOperationException(string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                                                                      Properties.Resources.ErrorOpeningDevice,
+                                                                      deviceName));
                 SmartCard.DeviceEnabled = true;
 
                 SmartCard.DataEventEnabled = true;
