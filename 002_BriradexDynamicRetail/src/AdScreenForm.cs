@@ -84,6 +84,7 @@ namespace Briradex.DynamicRetail
             LineDisplay.Size = bestsize.ToSize();
             LineDisplay.Location = new Point((this.Width - LineDisplay.Width)/2, LineDisplay.Location.Y);
             LineDisplay.Height = Convert.ToInt32(bestsize.Height * 3.8);
+            g.Dispose();
         }
         public void ShowLineDisplay(string[] lines, string base64Image)
         {
@@ -99,11 +100,18 @@ namespace Briradex.DynamicRetail
 
             if (!string.IsNullOrEmpty(base64Image))
             {
-                // A malformed base64 string throws FormatException to the caller.
+                // A malformed base64 string throws FormatException to the caller. The picture is
+                // copied, as a Bitmap needs the stream it was read from; the one shown before is
+                // disposed.
                 MemoryStream m = new MemoryStream(Convert.FromBase64String(base64Image));
-                Image image = new Bitmap(m);
+                Bitmap read = new Bitmap(m);
+                Image image = new Bitmap(read);
+                read.Dispose();
                 m.Dispose();
+                Image shown = ItemImageBox.Image;
                 ItemImageBox.Image = image;
+                if (shown != null)
+                    shown.Dispose();
                 Rectangle ItemRect = new Rectangle();
                 // The picture gets three quarters of the height below the label, keeps its aspect
                 // ratio, and is centered in that area. With a form 335 high, a label bottom of 87
@@ -130,11 +138,12 @@ namespace Briradex.DynamicRetail
         }
         private void RefreshForm()
         {
-            // Only Image and Browser modes switch the background control; other modes leave
-            // visibility as it is. The line display and item picture are raised last so they stay
-            // in front.
+            // Only Slideshow, Image and Browser modes switch the background control; other modes
+            // leave visibility as it is. The line display and item picture are raised last so they
+            // stay in front.
             switch (_displaymode)
             {
+                case DisplayMode.Slideshow:
                 case DisplayMode.Image:
                     ImageBox.Visible = true;
                     ImageBox.BringToFront();
@@ -213,9 +222,12 @@ namespace Briradex.DynamicRetail
                 RefreshTimerInterval = new TimeSpan(seconds * TimeSpan.TicksPerSecond);
                 RefreshTimer.Interval = RefreshTimerInterval;
                 RefreshTimer.Start();
-                StartSlideShow();
+                if (StartSlideShow())
+                    return true;
 
-                return true;
+                // A folder that cannot be read or holds no file ends the slideshow again.
+                RefreshTimer.Stop();
+                _displaymode = DisplayMode.None;
             }
             catch (Exception ex)
             {
@@ -294,13 +306,15 @@ namespace Briradex.DynamicRetail
             {
                 case DisplayMode.Slideshow:
                     string[] filenames = Directory.GetFiles(_slideShowPath);
-                    // The timer stays stopped while a file is chosen, and only a loaded image
-                    // restarts it. Any other file type recurses to draw another random file.
+                    // The timer stays stopped while a file is chosen and starts again after it.
+                    // Any other file type than an image waits for the next tick to draw another
+                    // random file.
                     int index = _slideShowRandomizer.Next(filenames.GetLength(0));
                     RefreshTimer.Stop();
-                    // ArgumentException and derived types are swallowed, including
-                    // ArgumentOutOfRangeException from Substring on a content type shorter than
-                    // five characters. The timer then stays stopped.
+                    // ArgumentException and derived types, including ArgumentOutOfRangeException
+                    // from Substring on a content type shorter than five characters, and the
+                    // OutOfMemoryException that Mono's GDI+ gives for a file it cannot read as a
+                    // picture are kept in LastErrorText, and the timer goes on.
                     try
                     {
                         string mime = GetMimeType(filenames[index]).ToUpperInvariant();
@@ -314,17 +328,20 @@ namespace Briradex.DynamicRetail
                                 break;
 
                             case "VIDEO":
-                                RefreshTimer_Tick(sender, e);
+                                RefreshTimer.Start();
                                 break;
 
                             default:
-                                RefreshTimer_Tick(sender, e);
+                                RefreshTimer.Start();
                                 break;
                         }
                         
                     }
-                    catch (ArgumentException)
-                    {; }
+                    catch (Exception ex) when (ex is ArgumentException || ex is OutOfMemoryException)
+                    {
+                        LastErrorText = ex.Message;
+                        RefreshTimer.Start();
+                    }
                     break;
 
                 case DisplayMode.Browser:
@@ -342,6 +359,8 @@ namespace Briradex.DynamicRetail
             RegistryKey regKey = Registry.ClassesRoot.OpenSubKey(ext);
             if (regKey != null && regKey.GetValue("Content Type") != null)
                 mimeType = regKey.GetValue("Content Type").ToString();
+            if (regKey != null)
+                regKey.Close();
             return mimeType;
         }
     }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Windows.Threading;
 using Briradex.DynamicRetail.PosDevices;
 using Microsoft.Win32;
 using POS.Devices;
@@ -122,6 +124,58 @@ namespace Briradex.DynamicRetail.Tests
             control.LineDisplay.ClearLineDisplay();
             control.LineDisplay.CloseDevice();
             Assert.All(OPOSLineDisplay.Rows("Display1"), row => Assert.Equal(new string(' ', 20), row));
+        }
+
+        [Fact]
+        public void SlideShowGoesOnPastFilesItCannotShowAndRefusesAMissingFolder()
+        {
+            Registry.ClassesRoot.CreateSubKey(".png").SetValue("Content Type", "image/png");
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (AdScreenForm form = new AdScreenForm())
+                {
+                    form.Show();
+                    PictureBox imageBox = (PictureBox)form.Controls["ImageBox"];
+                    Assert.False(form.StartSlideShow(Path.Combine(folder, "missing"), 0));
+
+                    // A slideshow after the browser brings the pictures back to the front.
+                    form.StartBrowser(new Uri("about:blank"), 0);
+                    File.WriteAllText(Path.Combine(folder, "notes.txt"), "no picture");
+                    Assert.True(form.StartSlideShow(folder, 0));
+                    string error = form.LastErrorText;
+                    File.WriteAllText(Path.Combine(folder, "broken.png"), "no picture either");
+                    Assert.True(PumpUntil(() => form.LastErrorText != error));
+
+                    File.Delete(Path.Combine(folder, "notes.txt"));
+                    File.Delete(Path.Combine(folder, "broken.png"));
+                    using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(4, 3))
+                        picture.Save(Path.Combine(folder, "offer.png"), System.Drawing.Imaging.ImageFormat.Png);
+                    Assert.True(PumpUntil(() => imageBox.Image != null));
+                    Assert.True(imageBox.Visible);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// Runs the WPF dispatcher, whose timer drives the slideshow, until done or 10 seconds passed.
+        /// </summary>
+        private static bool PumpUntil(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
+            {
+                DispatcherFrame frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+                Application.DoEvents();
+            }
+            return done();
         }
 
         [Fact]

@@ -46,19 +46,25 @@ namespace Briradex.DynamicRetail.PosDevices
 
         public bool OpenAdScreenWithSlideShow(string slideShowDirectory, int interval)
         {
+            if (_AdScreen != null)
+                _AdScreen.CloseScreen();
             _AdScreen = new AdScreen();
             return _AdScreen.OpenScreenWithSlideShow(slideShowDirectory, interval);
         }
 
         public bool OpenAdScreenWithBrowser(string webAddress, int refreshInterval)
         {
+            if (_AdScreen != null)
+                _AdScreen.CloseScreen();
             _AdScreen = new AdScreen();
             return _AdScreen.OpenScreenWithBrowser(webAddress, refreshInterval);
         }
 
         public bool OpenDevice(string deviceName)
         {
-            _LineDisplay = new POS.Devices.OPOSLineDisplay();
+            // An existing device object is kept, so that OpenLineDisplay releases and closes it.
+            if (_LineDisplay == null)
+                _LineDisplay = new POS.Devices.OPOSLineDisplay();
             _DeviceName = deviceName;
             bool opened = false;
             opened = OpenLineDisplay(deviceName);

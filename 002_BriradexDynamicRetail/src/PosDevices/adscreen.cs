@@ -49,7 +49,8 @@ namespace Briradex.DynamicRetail.PosDevices
                 if (_adscreenWindow != null)
                     return true;
 
-                // With only a primary monitor no window is created, and false is returned.
+                // With only a primary monitor no window is created, and false is returned; with
+                // several, the window goes to the first non-primary one.
                 foreach (Screen screen in allScreens)
                 {
                     if (!screen.Primary)
@@ -66,6 +67,7 @@ namespace Briradex.DynamicRetail.PosDevices
                         _adscreenWindow.Bounds = _secondaryScreen.Bounds;
                         _adscreenWindowStarted = true;
                         _adscreenWindow.StartSlideShow(slideShowDirectory, interval);
+                        break;
                     }
                 }
             }
@@ -95,6 +97,7 @@ namespace Briradex.DynamicRetail.PosDevices
                         _adscreenWindow.Bounds = _secondaryScreen.Bounds;
                         _adscreenWindowStarted = true;
                         _adscreenWindow.StartBrowser(webAddress, refreshInterval);
+                        break;
                     }
                 }
             }
@@ -109,6 +112,7 @@ namespace Briradex.DynamicRetail.PosDevices
                 _adscreenWindow.Close();
                 _adscreenWindow.Dispose();
                 _adscreenWindow = null;
+                _adscreenWindowStarted = false;
             }
         }
 
