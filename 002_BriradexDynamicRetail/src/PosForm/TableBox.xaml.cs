@@ -13,7 +13,7 @@ using System.Globalization;
 namespace Briradex.DynamicRetail.PosForm
 {
     /// <summary>
-    /// Interaction logic for Table.xaml
+    /// Interaction logic for TableBox.xaml
     /// </summary>
     public partial class TableBox : UserControl, IDisposable
     {
