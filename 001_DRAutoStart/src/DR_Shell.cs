@@ -216,33 +216,32 @@ namespace DR_AutoStart
                 {
                     if (node is XmlElement)
                     {
-                        XmlElement s = node as XmlElement;
+                        XmlElement setting = node as XmlElement;
 
                         // Every child element must carry key and value attributes, otherwise this
                         // throws and the catch below shows the message. Keys are compared in lower
                         // case, and unknown keys are ignored.
-                        string strKey = s.Attributes["key"].Value.ToLower();
-                        switch (strKey)
+                        switch (setting.Attributes["key"].Value.ToLower())
                         {
                             case "startdynamicretailtext":
-                                StartDynamicRetailLabel.Content = s.Attributes["value"].Value;
+                                StartDynamicRetailLabel.Content = setting.Attributes["value"].Value;
                                 break;
                             case "shutdowntext":
-                                ShutDownLabel.Content = s.Attributes["value"].Value;
+                                ShutDownLabel.Content = setting.Attributes["value"].Value;
                                 break;
                             case "logofftext":
-                                LogOffLabel.Content = s.Attributes["value"].Value;
+                                LogOffLabel.Content = setting.Attributes["value"].Value;
                                 break;
                             case "explorertext":
-                                ExplorerLabel.Content = s.Attributes["value"].Value;
+                                ExplorerLabel.Content = setting.Attributes["value"].Value;
                                 break;
 
                             case "navclientcommandline":
-                                commandLine = s.Attributes["value"].Value;
+                                commandLine = setting.Attributes["value"].Value;
                                 break;
 
                             case "navclientcommandlineparameters":
-                                commandLineParameters = s.Attributes["value"].Value;
+                                commandLineParameters = setting.Attributes["value"].Value;
                                 break;
                         }
 
@@ -297,7 +296,7 @@ namespace DR_AutoStart
         /// This returns false when the token cannot be opened or adjusted. It throws with the Win32
         /// error code when the privilege lookup or ExitWindowsEx fails.
         /// </summary>
-        private bool ExitWindows(uint m_Flag)
+        private bool ExitWindows(uint flags)
         {
             System.IntPtr handle = System.IntPtr.Zero;
             TOKEN_PRIVILEGES tp = new TOKEN_PRIVILEGES();
@@ -307,7 +306,7 @@ namespace DR_AutoStart
             // Open Process Token for our Process
             if(!OpenProcessToken(
                 GetCurrentProcess(),
-                (uint)0x00000028,
+                0x00000028,
                 out handle))   // 28h = 40 = TOKEN_ADJUST_PRIVILEGES | TOKEN_QUERY
                 {
 					bRet = false;
@@ -327,9 +326,9 @@ namespace DR_AutoStart
 						handle,
 						false,
 						ref tp,
-						(uint)0,
-						(System.IntPtr) 0,
-						(System.IntPtr) 0))
+						0,
+						System.IntPtr.Zero,
+						System.IntPtr.Zero))
 
 						bRet = false;
                 } else 
@@ -338,7 +337,7 @@ namespace DR_AutoStart
 
 				if (bRet == true)
 				{
-					if(!ExitWindowsEx(m_Flag, (uint)0))
+					if(!ExitWindowsEx(flags, 0))
 
 						throw new System.SystemException(System.Runtime.InteropServices.Marshal.GetLastWin32Error().ToString());
 				}
@@ -349,13 +348,13 @@ namespace DR_AutoStart
 
         private void StartDynamicRetail_Click(object sender, RoutedEventArgs e)
         {
-            Process Retailclient = new Process();
-            Retailclient.StartInfo.FileName = commandLine;
-            Retailclient.StartInfo.Arguments = commandLineParameters;
+            Process retailClient = new Process();
+            retailClient.StartInfo.FileName = commandLine;
+            retailClient.StartInfo.Arguments = commandLineParameters;
 
             try
             {
-                Retailclient.Start();
+                retailClient.Start();
             }
             catch (Exception error)
             {
@@ -365,7 +364,7 @@ namespace DR_AutoStart
             }
             // WaitForExit blocks the UI thread, so the clock and buttons stop until the client
             // exits. After that the window is brought back to the front.
-            Retailclient.WaitForExit();
+            retailClient.WaitForExit();
 
 			if(!this.IsVisible)
 			{
@@ -428,12 +427,12 @@ namespace DR_AutoStart
 				key.SetValue ("Shell", strOriginalShell);
 
 				// Start Explorer
-				Process Explorer = new Process();
-				Explorer.StartInfo.FileName = strOriginalShell;
+				Process explorerProcess = new Process();
+				explorerProcess.StartInfo.FileName = strOriginalShell;
 
-				Explorer.Start();
+				explorerProcess.Start();
 				// The old shell value is restored only after the started shell reaches input idle.
-				Explorer.WaitForInputIdle();
+				explorerProcess.WaitForInputIdle();
 
 				// Set Shell back to DynamicRetail Shell
 				key.SetValue ("Shell", strOldShell);
@@ -458,7 +457,7 @@ namespace DR_AutoStart
 			{
 
 				string strOldShell = key.GetValue ("Shell", "") as string;
-				string strOldSchell = key.GetValue ("Shell.DynamicRetail.Save", "") as string;
+				string strSavedShell = key.GetValue ("Shell.DynamicRetail.Save", "") as string;
 
                 // Find the name of our executable
                 Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
@@ -468,14 +467,14 @@ namespace DR_AutoStart
 
                     // The save is written only when none exists yet, so installing twice does not
                     // overwrite the saved original shell with this program's own path.
-                    if (string.IsNullOrEmpty (strOldSchell)) {
+                    if (string.IsNullOrEmpty (strSavedShell)) {
                         key.SetValue ("Shell.DynamicRetail.Save", strOldShell);
                     }
                 } else {
                     // Uninstall needs a saved shell. If there is none, it throws, and the command-line
                     // handler turns that into exit code 17.
-                    if (!string.IsNullOrEmpty (strOldSchell)) {
-                        key.SetValue ("Shell", strOldSchell);
+                    if (!string.IsNullOrEmpty (strSavedShell)) {
+                        key.SetValue ("Shell", strSavedShell);
                         key.DeleteValue ("Shell.DynamicRetail.Save");
                     } else
                         throw new Exception ("No Save of Shell found, uninstallation failed");

@@ -67,14 +67,14 @@ namespace Dynamic_Retail_Suite_Setup
 
         void RunProgram(string path, string parameters)
         {
-            Process P = new Process();
-            P.StartInfo.FileName = path;
-            P.StartInfo.Arguments = parameters;
-            P.Start();
+            Process process = new Process();
+            process.StartInfo.FileName = path;
+            process.StartInfo.Arguments = parameters;
+            process.Start();
             // This blocks the UI thread until the installer exits, so the menu does not respond
             // until then.
-            P.WaitForExit();
-            P.Dispose();
+            process.WaitForExit();
+            process.Dispose();
             // is window hidden? show. 
             if(this.IsVisible ==false)
             {
