@@ -411,11 +411,11 @@ namespace Briradex.DynamicRetail
                 MD5 md5 = MD5.Create();
                 // ASCII encoding turns every non-ASCII character into '?'. Texts that differ only
                 // in such characters therefore hash the same.
-                Byte[] source =  md5.ComputeHash(Encoding.ASCII.GetBytes(baseValue));
+                Byte[] hash =  md5.ComputeHash(Encoding.ASCII.GetBytes(baseValue));
 
                 md5.Dispose();
 
-                return General.ToHexString(source);
+                return General.ToHexString(hash);
             }
             else
                 return "";

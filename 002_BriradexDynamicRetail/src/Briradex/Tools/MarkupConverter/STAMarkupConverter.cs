@@ -44,12 +44,10 @@ namespace Briradex.Tools.MarkupConverter
         /// only after Join; an error of the conversion comes back the same way and is thrown here.
         /// All calls on this object share one converter instance.
         /// </summary>
-        private string Convert(string source, Conversion format)
+        private string Convert(string source, Conversion conversion)
         {
-            Thread thread;
-
             // Converter needs to be in a STAThread to avoid to be a faulty state
-            thread = new Thread(data =>
+            Thread thread = new Thread(data =>
             {
                 try { ConvertInSTAThread(data); }
                 catch (Exception error) { ((ConvertThreadData)data).Error = error; }
@@ -57,7 +55,7 @@ namespace Briradex.Tools.MarkupConverter
             ConvertThreadData threadData = new ConvertThreadData
             {
                 InputText = source,
-                Convert = format
+                Conversion = conversion
             };
 
             // The apartment state must be set before Start; it cannot be changed once the thread
@@ -77,11 +75,11 @@ namespace Briradex.Tools.MarkupConverter
         /// Worker thread body; it writes the result into the data object the caller reads. The
         /// default branch is reached only by a value outside the six enum members.
         /// </summary>
-        private void ConvertInSTAThread(object source)
+        private void ConvertInSTAThread(object data)
         {
-            ConvertThreadData threadData = source as ConvertThreadData;
+            ConvertThreadData threadData = data as ConvertThreadData;
 
-            switch (threadData.Convert)
+            switch (threadData.Conversion)
             {
                 case Conversion.RtfToHtml:
                     threadData.OutputText = this.markupConverter.ConvertRtfToHtml(threadData.InputText);
@@ -112,7 +110,7 @@ namespace Briradex.Tools.MarkupConverter
         {
             public string InputText { get; set; }
             public string OutputText { get; set; }
-            public Conversion Convert { get; set; }
+            public Conversion Conversion { get; set; }
             public Exception Error { get; set; }
         }
     }
