@@ -103,10 +103,10 @@ namespace Briradex.DynamicRetail.Controls
                 // Two overlapping strips cover the middle: one full width minus the top and bottom
                 // radius bands, one full height minus the side bands. With radius 3 on a 50x20
                 // area they are 50x14 and 44x20.
-                Rectangle topLeft = new Rectangle(x, y + radius, rec.Width, rec.Height - diameter);
-                Rectangle bottomRight = new Rectangle(x + radius, y, rec.Width - diameter, rec.Height);
-                graphics.FillRectangle(brush, topLeft);
-                graphics.FillRectangle(brush, bottomRight);
+                Rectangle horizontalStrip = new Rectangle(x, y + radius, rec.Width, rec.Height - diameter);
+                Rectangle verticalStrip = new Rectangle(x + radius, y, rec.Width - diameter, rec.Height);
+                graphics.FillRectangle(brush, horizontalStrip);
+                graphics.FillRectangle(brush, verticalStrip);
 
                 if ((corners & RoundedCorners.TopLeft) == RoundedCorners.TopLeft)
                     graphics.FillEllipse(brush, x, y, diameter, diameter);

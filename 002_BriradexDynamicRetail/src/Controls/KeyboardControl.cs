@@ -31,11 +31,11 @@ namespace Briradex.DynamicRetail.Controls
         {
             get
             {
-                CreateParams Params = base.CreateParams;
+                CreateParams createParams = base.CreateParams;
                 // As in NumKeyPadControl: clicks do not take activation from the target
                 // application, and the keyboard stays above it.
-                Params.ExStyle |= WS_EX_NOACTIVATE | WS_EX_TOPMOST;
-                return Params;
+                createParams.ExStyle |= WS_EX_NOACTIVATE | WS_EX_TOPMOST;
+                return createParams;
             }
         }
 

@@ -8,7 +8,6 @@ using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using System.Windows.Automation.Text;
-using UIAutomation = System.Windows.Automation.AutomationProperties;
 
 namespace Briradex.DynamicRetail.Controls
 {

@@ -58,14 +58,14 @@ namespace Briradex.DynamicRetail.Controls
                 Font font = this.listbox.Font;
                 using (Graphics graphics = this.listbox.CreateGraphics())
                 {
-                    foreach (object obj2 in standardValues) 
+                    foreach (object standardValue in standardValues) 
                     {
-                        if (!this.listbox.Items.Contains(obj2)) 
+                        if (!this.listbox.Items.Contains(standardValue)) 
                         {
-                            string presentationAttribute = this.editor.GetValueAsText(obj2);
+                            string valueText = this.editor.GetValueAsText(standardValue);
                             if (!this.editor.ShowPreviewOnly)
-                                max = (int)Math.Max((float)max, graphics.MeasureString(presentationAttribute, font).Width);
-                            this.listbox.Items.Add(obj2);
+                                max = (int)Math.Max(max, graphics.MeasureString(valueText, font).Width);
+                            this.listbox.Items.Add(standardValue);
                         }
                     }
                 }
@@ -73,7 +73,7 @@ namespace Briradex.DynamicRetail.Controls
                     max += 0x18;
                 Rectangle bounds = this.editor.Bounds;
                 this.listbox.SelectedItem = value;
-                this.listbox.Height = Math.Max((int)(font.Height + 2), Math.Min(200, this.listbox.PreferredHeight));
+                this.listbox.Height = Math.Max(font.Height + 2, Math.Min(200, this.listbox.PreferredHeight));
                 this.listbox.Width = Math.Max(max, bounds.Width);
                 this.edSvc.DropDownControl(this.listbox);
                 
