@@ -32,8 +32,8 @@ namespace Briradex.DynamicRetail.Designer
             InitializeComponent();
             this.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
             this.VerticalAlignment = System.Windows.VerticalAlignment.Stretch;
-            ActivePage.PreviewMouseDown += new MouseButtonEventHandler(TouchScreenDesigner_PreviewMouseDown);
-            ActivePage.PreviewMouseUp += new MouseButtonEventHandler(TouchScreenDesigner_PreviewMouseUp);
+            ActivePage.PreviewMouseDown += new MouseButtonEventHandler(ActivePage_PreviewMouseDown);
+            ActivePage.PreviewMouseUp += new MouseButtonEventHandler(ActivePage_PreviewMouseUp);
             // The commands of the buttons' context menus (TouchBaseButton.CreateContextMenu).
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Copy, ButtonCommand_Executed));
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Cut, ButtonCommand_Executed));
@@ -49,7 +49,7 @@ namespace Briradex.DynamicRetail.Designer
 
         #region Private Fields
 
-        Point ContextMenuGridPos;
+        Point _SizingOriginCell;
 
         #endregion
 
@@ -66,8 +66,8 @@ namespace Briradex.DynamicRetail.Designer
                 {
                     if (_ActiveElement != null)
                     {
-                        Adorner[] p = _AdornerLayer.GetAdorners(_ActiveElement);
-                        if (p != null) foreach (Adorner a in p) _AdornerLayer.Remove(a);
+                        Adorner[] adorners = _AdornerLayer.GetAdorners(_ActiveElement);
+                        if (adorners != null) foreach (Adorner a in adorners) _AdornerLayer.Remove(a);
                     }
                 }
 
@@ -87,22 +87,22 @@ namespace Briradex.DynamicRetail.Designer
                         _Adorner.ContextMenu = btn.ContextMenu;
                         // Each new adorner gets its own handler, so grid position and sizing
                         // readouts follow the mouse only while it is over the current selection.
-                        _Adorner.PreviewMouseMove += new MouseEventHandler(newTabItem_PreviewMouseMove);
+                        _Adorner.PreviewMouseMove += new MouseEventHandler(_Adorner_PreviewMouseMove);
                         // A release over the adorner does not pass the page, so the adorner passes
                         // it on and the press's held-back change events are released.
-                        _Adorner.PreviewMouseUp += new MouseButtonEventHandler(TouchScreenDesigner_PreviewMouseUp);
+                        _Adorner.PreviewMouseUp += new MouseButtonEventHandler(ActivePage_PreviewMouseUp);
                     }
                 }
             }
         }
 
-        void newTabItem_PreviewMouseMove(object sender, MouseEventArgs e)
+        void _Adorner_PreviewMouseMove(object sender, MouseEventArgs e)
         {
-            Point p = TouchPage.GetMouseGridCell(ActivePage);
+            Point cell = TouchPage.GetMouseGridCell(ActivePage);
 
 
             if (ActivePage != null)
-                StatusGridPos.Text = p.ToString();
+                StatusGridPos.Text = cell.ToString();
             else
                 StatusGridPos.Text = "";
 
@@ -114,8 +114,8 @@ namespace Briradex.DynamicRetail.Designer
                 // Offset in grid cells from the cell recorded on the last mouse down or up to the
                 // cell now under the mouse; pressing in cell (2,3) and dragging to (5,4) shows
                 // "3:1".
-                double X = (double)(p.X - ContextMenuGridPos.X);
-                double Y = (double)(p.Y - ContextMenuGridPos.Y);
+                double X = cell.X - _SizingOriginCell.X;
+                double Y = cell.Y - _SizingOriginCell.Y;
 
                 // Invariant culture keeps the decimal separator fixed whatever the user's regional
                 // settings.
@@ -176,32 +176,32 @@ namespace Briradex.DynamicRetail.Designer
             get { return this.Visibility == System.Windows.Visibility.Visible; }
         }
 
-        void TouchScreenDesigner_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        void ActivePage_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Records the cell under the mouse as the origin for the sizing distance shown while
             // dragging.
-            ContextMenuGridPos = TouchPage.GetMouseGridCell(ActivePage);
-            TouchButton tmp = TouchButton.Find(e.OriginalSource);
-            if (tmp != null)
+            _SizingOriginCell = TouchPage.GetMouseGridCell(ActivePage);
+            TouchButton button = TouchButton.Find(e.OriginalSource);
+            if (button != null)
             {
                 // Button change events are held back for the whole press and released on mouse up,
                 // so a drag raises changes once it ends instead of on every step.
-                tmp.ButtonChangedEventEnabled = false;
-                ActivateElement(tmp);
+                button.ButtonChangedEventEnabled = false;
+                ActivateElement(button);
             }
             // Left unhandled so the button and its adorner still get the mouse for selection and
             // dragging.
             e.Handled = false;
         }
 
-        void TouchScreenDesigner_PreviewMouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        void ActivePage_PreviewMouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            ContextMenuGridPos = TouchPage.GetMouseGridCell(ActivePage);
-            TouchButton tmp = TouchButton.Find(e.OriginalSource);
-            if (tmp != null)
+            _SizingOriginCell = TouchPage.GetMouseGridCell(ActivePage);
+            TouchButton button = TouchButton.Find(e.OriginalSource);
+            if (button != null)
             {
-                tmp.ButtonChangedEventEnabled = true;
-                ActivateElement(tmp);
+                button.ButtonChangedEventEnabled = true;
+                ActivateElement(button);
             }
             e.Handled = false;
         }
@@ -318,9 +318,9 @@ namespace Briradex.DynamicRetail.Designer
         {
             if (ActivePage != null)
             {
-                foreach (FrameworkElement oij in ActivePage.Children)
+                foreach (FrameworkElement child in ActivePage.Children)
                 {
-                    TouchButton tButton = oij as TouchButton;
+                    TouchButton tButton = child as TouchButton;
                     if (tButton != null)
                     {
                         if (tButton.PageIndex == pageIndex && tButton.Index == buttonId)
@@ -342,22 +342,22 @@ namespace Briradex.DynamicRetail.Designer
             {
                 vb.Width = newWidth;
                 // A pad width or height of zero makes this division yield Infinity or NaN.
-                vb.Height = (vb.Width / (Double)padSize.Width) * padSize.Height;
+                vb.Height = (vb.Width / padSize.Width) * padSize.Height;
             }
             else
             {
                 vb.Height = newHeight;
-                vb.Width = (vb.Height / (Double)padSize.Height) * padSize.Width;
+                vb.Width = (vb.Height / padSize.Height) * padSize.Width;
             }
             if (vb.Width > newWidth)
             {
                 vb.Width = newWidth;
-                vb.Height = (vb.Width / (Double)padSize.Width) * padSize.Height;
+                vb.Height = (vb.Width / padSize.Width) * padSize.Height;
             }
             if (vb.Height > newHeight)
             {
                 vb.Height = newHeight;
-                vb.Width = (vb.Height / (Double)padSize.Height) * padSize.Width;
+                vb.Width = (vb.Height / padSize.Height) * padSize.Width;
             }
             if (ActivePage != null)
             {

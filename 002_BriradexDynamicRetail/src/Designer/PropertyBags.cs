@@ -424,12 +424,12 @@ namespace Briradex.DynamicRetail.Designer
             {
                 if (image != null)
                 {
-                    byte[] id = (byte[])image;
+                    byte[] inData = (byte[])image;
                     // The bytes are copied into a new array. Later changes to the caller's array
                     // then do not alter the stored image. For a one-dimensional array,
                     // GetLength(0) is the same as Length.
-                    byte[] outData = new byte[id.GetLength(0)];
-                    Buffer.BlockCopy(id, 0, outData, 0, id.GetLength(0));
+                    byte[] outData = new byte[inData.GetLength(0)];
+                    Buffer.BlockCopy(inData, 0, outData, 0, inData.GetLength(0));
                     _BackgroundImageData = outData;
                 }
             }
@@ -757,9 +757,9 @@ namespace Briradex.DynamicRetail.Designer
             // The foreach casts each child to FrameworkElement, so a child of any other type
             // raises InvalidCastException. Children that are FrameworkElements but not
             // TouchButtons are skipped.
-            foreach (FrameworkElement o in page.Children)
+            foreach (FrameworkElement child in page.Children)
             {
-                TouchButton btn = o as TouchButton;
+                TouchButton btn = child as TouchButton;
                 // Adds the button's own PropertyBag object, not a copy. Changes made through this
                 // list are therefore seen by that button. The bag's ParentTouchPage is not set by
                 // this path.
@@ -814,9 +814,9 @@ namespace Briradex.DynamicRetail.Designer
             {
                 if (image != null)
                 {
-                    byte[] id = (byte[])image;
-                    byte[] outData = new byte[id.GetLength(0)];
-                    Buffer.BlockCopy(id, 0, outData, 0, id.GetLength(0));
+                    byte[] inData = (byte[])image;
+                    byte[] outData = new byte[inData.GetLength(0)];
+                    Buffer.BlockCopy(inData, 0, outData, 0, inData.GetLength(0));
                     _BackgroundImageData = outData;
                 }
             }
@@ -871,9 +871,9 @@ namespace Briradex.DynamicRetail.Designer
         {
             // The pageIndex is stored as given and is not compared with this page's Index. Button
             // ids are not checked for duplicates, and the new bag's ParentTouchPage stays null.
-            TouchButtonPropertyBag obj = new TouchButtonPropertyBag(pageIndex, buttonId);
-            TouchButtonPropertyBags.Add(obj);
-            return obj;
+            TouchButtonPropertyBag bag = new TouchButtonPropertyBag(pageIndex, buttonId);
+            TouchButtonPropertyBags.Add(bag);
+            return bag;
         }
 
         #endregion Methods

@@ -31,17 +31,12 @@ namespace Briradex.DynamicRetail.Designer
         }
         public static void CopyPropertyValues(object source, object destination)
         {
-            PropertyInfo[] sourceProps = null;
-            PropertyInfo[] destProp = null;
-            PropertyInfo s, d;
-            destProp = destination.GetType().GetProperties();
-            sourceProps = source.GetType().GetProperties();
-            foreach (PropertyInfo prop in sourceProps)
+            PropertyInfo[] destinationProperties = destination.GetType().GetProperties();
+            PropertyInfo[] sourceProperties = source.GetType().GetProperties();
+            foreach (PropertyInfo s in sourceProperties)
             {
-                s = prop;
-                foreach (PropertyInfo prop2 in destProp)
+                foreach (PropertyInfo d in destinationProperties)
                 {
-                    d = prop2;
                     if (d.Name == s.Name && d.PropertyType.IsAssignableFrom(s.PropertyType) && d.CanWrite && s.GetIndexParameters().Length == 0)
                     {
                         d.SetValue(destination, s.GetValue(source, new object[0]), new object[0]);

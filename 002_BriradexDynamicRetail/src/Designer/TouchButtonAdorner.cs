@@ -75,24 +75,24 @@ namespace Briradex.DynamicRetail.Designer
 
             // Add handlers for resizing.
             bottomLeft.DragDelta += new DragDeltaEventHandler(HandleBottomLeft);
-            bottomLeft.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            bottomLeft.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
             bottomRight.DragDelta += new DragDeltaEventHandler(HandleBottomRight);
-            bottomRight.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            bottomRight.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
             topLeft.DragDelta += new DragDeltaEventHandler(HandleTopLeft);
-            topLeft.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            topLeft.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
             topRight.DragDelta += new DragDeltaEventHandler(HandleTopRight);
-            topRight.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            topRight.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
             Left.DragDelta += new DragDeltaEventHandler(HandleLeft);
-            Left.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            Left.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
             Right.DragDelta += new DragDeltaEventHandler(HandleRight);
-            Right.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            Right.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
             Top.DragDelta += new DragDeltaEventHandler(HandleTop);
-            Top.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            Top.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
             Bottom.DragDelta += new DragDeltaEventHandler(HandleBottom);
-            Bottom.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            Bottom.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
 
             Move.DragDelta += new DragDeltaEventHandler(HandleMove);
-            Move.DragCompleted += new DragCompletedEventHandler(Move_DragCompleted);
+            Move.DragCompleted += new DragCompletedEventHandler(Thumb_DragCompleted);
         }
 
 
@@ -100,7 +100,7 @@ namespace Briradex.DynamicRetail.Designer
         /// Reports "Bounds" once per drag. The per-delta handlers mute the change event while they
         /// edit, so this is the only notification a drag produces.
         /// </summary>
-        private void Move_DragCompleted(object sender, 
+        private void Thumb_DragCompleted(object sender, 
             System.Windows.Controls.Primitives.DragCompletedEventArgs e)
         {
             TouchButton touchButton = this.AdornedElement as TouchButton;
@@ -128,16 +128,16 @@ namespace Briradex.DynamicRetail.Designer
             // gives the cell where this delta began, and the current mouse cell gives where it
             // ends. Moving from cell (3,1) to (5,2) shifts the button by (+2,+1).
             TouchPage page = touchButton.Parent as TouchPage;
-            Point posTop = page.MousePosition;
-            posTop.Offset(-e.HorizontalChange, -e.VerticalChange);
-            Point cellTop = TouchPage.CalculateGridCell(page, posTop);
-            Point cellBottom = TouchPage.GetMouseGridCell(page);
+            Point startPoint = page.MousePosition;
+            startPoint.Offset(-e.HorizontalChange, -e.VerticalChange);
+            Point startCell = TouchPage.CalculateGridCell(page, startPoint);
+            Point endCell = TouchPage.GetMouseGridCell(page);
             // Keep the caller's setting and restore it afterwards, so a button with the event
             // already off is not switched on by a drag.
             bool eventEnabled = touchButton.ButtonChangedEventEnabled;
             touchButton.ButtonChangedEventEnabled = false;
-            touchButton.XPos = Convert.ToInt32(touchButton.XPos + (cellBottom.X - cellTop.X));
-            touchButton.YPos = Convert.ToInt32(touchButton.YPos + (cellBottom.Y - cellTop.Y));
+            touchButton.XPos = Convert.ToInt32(touchButton.XPos + (endCell.X - startCell.X));
+            touchButton.YPos = Convert.ToInt32(touchButton.YPos + (endCell.Y - startCell.Y));
             touchButton.ButtonChangedEventEnabled = eventEnabled;
             // This is set after the position change, so it holds the mode of the delta just
             // applied.
@@ -189,13 +189,13 @@ namespace Briradex.DynamicRetail.Designer
             // This is the bottom edge in cells, and it stays fixed while the top moves. The top is
             // capped at bottom minus 2. With YPos 3 and height 4 the bottom is 7, so the top can
             // reach row 5 at most and the height never drops below 2.
-            int height = touchButton.GridHeight + touchButton.YPos;
-            int top = Convert.ToInt32(Math.Min(height - 2, cell.Y));
+            int bottom = touchButton.GridHeight + touchButton.YPos;
+            int top = Convert.ToInt32(Math.Min(bottom - 2, cell.Y));
             bool eventEnabled = touchButton.ButtonChangedEventEnabled;
             touchButton.ButtonChangedEventEnabled = false;
             // The height is set before YPos, and both are derived from the same fixed bottom.
             // Setting them in either order gives the same final rectangle.
-            touchButton.GridHeight = height - top;
+            touchButton.GridHeight = bottom - top;
             touchButton.YPos = top;
             touchButton.ButtonChangedEventEnabled = eventEnabled;
             SizingMode = SizingModes.Top;
@@ -244,12 +244,12 @@ namespace Briradex.DynamicRetail.Designer
             // This is the right edge in cells, and it stays fixed. The left is capped at right
             // minus 2. With XPos 2 and width 6 the right is 8, so the left can reach column 6 at
             // most.
-            int width = touchButton.GridWidth + touchButton.XPos;
+            int right = touchButton.GridWidth + touchButton.XPos;
             int left = Convert.ToInt32(
-                Math.Min(width - 2, cell.X));
+                Math.Min(right - 2, cell.X));
             bool eventEnabled = touchButton.ButtonChangedEventEnabled;
             touchButton.ButtonChangedEventEnabled = false;
-            touchButton.GridWidth = width - left;
+            touchButton.GridWidth = right - left;
             touchButton.XPos = left;
             touchButton.ButtonChangedEventEnabled = eventEnabled;
             SizingMode = SizingModes.Left;
