@@ -47,11 +47,11 @@ namespace Briradex.DynamicRetail.PosDevices {
             return false;
         }
         private bool OpenCashDrawer() {
-            int cd = CashDrawer.Open(_DeviceName);
-            if (cd == OPOS_SUCCESS) {
+            int resultCode = CashDrawer.Open(_DeviceName);
+            if (resultCode == OPOS_SUCCESS) {
                 // Function: ClaimDevice
-                cd = CashDrawer.ClaimDevice(1000);
-                if (cd == OPOS_SUCCESS) {
+                resultCode = CashDrawer.ClaimDevice(1000);
+                if (resultCode == OPOS_SUCCESS) {
                     // Function: DeviceEnabled
                     CashDrawer.DeviceEnabled = true;
                 }
@@ -93,24 +93,24 @@ namespace Briradex.DynamicRetail.PosDevices {
         /// because WaitForDrawerClosed opens and claims it again.
         /// </summary>
         public bool KickOut(bool waitForDrawerClosed) {
-            int cd = CashDrawer.Open(_DeviceName);
-            if (cd == OPOS_SUCCESS) {
+            int resultCode = CashDrawer.Open(_DeviceName);
+            if (resultCode == OPOS_SUCCESS) {
                 // Function: ClaimDevice
-                cd = CashDrawer.ClaimDevice(1000);
-                if (cd == OPOS_SUCCESS) {
+                resultCode = CashDrawer.ClaimDevice(1000);
+                if (resultCode == OPOS_SUCCESS) {
                     // Function: DeviceEnabled
                     CashDrawer.DeviceEnabled = true;
                     // Function: OpenDrawer
-                    cd = CashDrawer.OpenDrawer();
-                    if (cd == OPOS_SUCCESS) {
+                    resultCode = CashDrawer.OpenDrawer();
+                    if (resultCode == OPOS_SUCCESS) {
                         // Function: DeviceEnabled
                         CashDrawer.DeviceEnabled = false;
                         // Function: ReleaseDevice
-                        cd = CashDrawer.ReleaseDevice();
-                        if (cd == OPOS_SUCCESS) {
+                        resultCode = CashDrawer.ReleaseDevice();
+                        if (resultCode == OPOS_SUCCESS) {
                             // Function: Close
-                            cd = CashDrawer.Close();
-                            if (cd == OPOS_SUCCESS) {
+                            resultCode = CashDrawer.Close();
+                            if (resultCode == OPOS_SUCCESS) {
                                 if (waitForDrawerClosed)
                                     WaitForDrawerClosed();
                             }
@@ -118,7 +118,7 @@ namespace Briradex.DynamicRetail.PosDevices {
                     }
                 }
             }
-            if (cd == OPOS_SUCCESS)
+            if (resultCode == OPOS_SUCCESS)
                 return true;
             CloseDevice();
             return false;
@@ -141,14 +141,13 @@ namespace Briradex.DynamicRetail.PosDevices {
                         }
                     });
                 t.Start();
-                int waitResult = 0;
                 // Polls the drawer state. DoEvents lets UI events, including re-entrant calls, run
                 // between polls, and the native wait sleeps up to 250 ms.
                 while (CashDrawer.DrawerOpened == true)
                 {
                     Application.DoEvents();
-                    waitResult = NativeMethods.MsgWaitForMultipleObjects(
-                        0, IntPtr.Zero, true, 250, (byte)0xff);
+                    NativeMethods.MsgWaitForMultipleObjects(
+                        0, IntPtr.Zero, true, 250, 0xff);
                 }
             }
             catch (Exception ex)

@@ -78,13 +78,13 @@ namespace Briradex.DynamicRetail.PosDevices
             // Unlike the smart card, failure is reported by OPOS result codes rather than
             // exceptions; 0 means success.
             int resultCode = KeyLock.Open(deviceName);
-            if (resultCode == 0 /*OPOS_SUCCESS*/)
+            if (resultCode == POS.Devices.Constants.OPOS_SUCCESS)
             {
                 resultCode = KeyLock.ClaimDevice(100);
                 // Enabled even if the claim failed; the return value still reports that failure.
                 KeyLock.DeviceEnabled = true;
             }
-            return resultCode == 0;
+            return resultCode == POS.Devices.Constants.OPOS_SUCCESS;
         }
 
         /// <summary>

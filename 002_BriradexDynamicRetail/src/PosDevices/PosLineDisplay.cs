@@ -66,9 +66,7 @@ namespace Briradex.DynamicRetail.PosDevices
             if (_LineDisplay == null)
                 _LineDisplay = new POS.Devices.OPOSLineDisplay();
             _DeviceName = deviceName;
-            bool opened = false;
-            opened = OpenLineDisplay(deviceName);
-            return opened;
+            return OpenLineDisplay(deviceName);
         }
         
         private bool OpenLineDisplay(string deviceName)

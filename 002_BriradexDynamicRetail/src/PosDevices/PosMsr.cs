@@ -60,9 +60,9 @@ namespace Briradex.DynamicRetail.PosDevices
                 int resultCode = Msr.Open(deviceName);
                 // Claim waits up to 100 ms; a failed open or claim throws and OpenDevice returns
                 // false with the message in LastErrorText.
-                if (resultCode == 0 /*OPOS_SUCCESS*/)
+                if (resultCode == POS.Devices.Constants.OPOS_SUCCESS)
                     resultCode = Msr.ClaimDevice(100);
-                if (resultCode != 0)
+                if (resultCode != POS.Devices.Constants.OPOS_SUCCESS)
                     throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture,
                                                                       Properties.Resources.ErrorOpeningDevice,
                                                                       deviceName));
@@ -122,7 +122,7 @@ namespace Briradex.DynamicRetail.PosDevices
         /// </summary>
         private void Msr_DataEvent(int Status)
         {
-            int currentUserId = 0;
+            int sessionId = 0;
             if (string.IsNullOrEmpty(_DeviceName)) // don't do anything
             {}
             else
@@ -130,13 +130,13 @@ namespace Briradex.DynamicRetail.PosDevices
                 if (RegisteredSessions.Count > 0)
                 {
                     // The list holds boxed ints, so this cast fails if anything else was added.
-                    currentUserId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                    sessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
                     try
                     {
                         if (ReadTracks != null)
                         {
                             ReadTracks(Msr,
-                                       new ReadTracksEventArgs(currentUserId,
+                                       new ReadTracksEventArgs(sessionId,
                                                                Msr.Track1Data,
                                                                Msr.Track2Data,
                                                                Msr.Track3Data,
@@ -151,7 +151,7 @@ namespace Briradex.DynamicRetail.PosDevices
                         if (ReadData != null)
                         {
                             ReadData(Msr,
-                                     new ReadDataEventArgs(currentUserId,
+                                     new ReadDataEventArgs(sessionId,
                                                            Msr.AccountNumber,
                                                            Msr.ExpirationDate,
                                                            Msr.FirstName,

@@ -37,10 +37,10 @@ namespace Briradex.DynamicRetail.PosDevices
             // open then fails.
             _DeviceName = deviceName;
             bool openSuccess = false;
-            PosExplorer exp = new PosExplorer();
-            PosDeviceCollection dic = exp.GetDevices("PosPrinter");
+            PosExplorer explorer = new PosExplorer();
+            PosDeviceCollection printers = explorer.GetDevices("PosPrinter");
             // An unknown name shows a message and returns false without setting LastErrorText.
-            if (dic.ContainsDeviceName(deviceName))
+            if (printers.ContainsDeviceName(deviceName))
             {
                 try
                 {
@@ -105,11 +105,11 @@ namespace Briradex.DynamicRetail.PosDevices
         {
             // OPOS result codes are 0 on success; any other code gives false without throwing. A
             // device that opens but cannot be claimed is closed again.
-            int success = Printer.Open(_DeviceName);
-            if (success == 0)
+            int resultCode = Printer.Open(_DeviceName);
+            if (resultCode == POS.Devices.Constants.OPOS_SUCCESS)
             {
-                success = Printer.ClaimDevice(1000);
-                if (success == 0)
+                resultCode = Printer.ClaimDevice(1000);
+                if (resultCode == POS.Devices.Constants.OPOS_SUCCESS)
                 {
                     Printer.DeviceEnabled = true;
                 }
@@ -262,10 +262,10 @@ namespace Briradex.DynamicRetail.PosDevices
                         {
                             // Reopens by the name the device object holds, not the stored name.
                             int result = Printer.Open(Printer.DeviceName);
-                            if (result == 0)
+                            if (result == POS.Devices.Constants.OPOS_SUCCESS)
                             {
                                 result = Printer.ClaimDevice(1000);
-                                if (result == 0)
+                                if (result == POS.Devices.Constants.OPOS_SUCCESS)
                                 {
                                     Printer.DeviceEnabled = true;
                                     return true;
@@ -306,17 +306,17 @@ namespace Briradex.DynamicRetail.PosDevices
             _LogoID = logoId;
             _CodePage = codePage;
 
-            PosPrinterPreview win = new PosPrinterPreview(printjob);
-            win.Title = formCaption;
-            win.PrintBtn.IsEnabled = printAllowed;
-            win.OnPrint += new EventHandler<EventArgs>(win_OnPrint);
-            win.ShowDialog();
+            PosPrinterPreview preview = new PosPrinterPreview(printjob);
+            preview.Title = formCaption;
+            preview.PrintBtn.IsEnabled = printAllowed;
+            preview.OnPrint += new EventHandler<EventArgs>(preview_OnPrint);
+            preview.ShowDialog();
             // The job is replaced after the dialog closes, whether or not it was printed.
             printjob = new Printjob();
             return true;
         }
         
-        private void win_OnPrint(object sender, EventArgs e)
+        private void preview_OnPrint(object sender, EventArgs e)
         {
             Print(_LogoID, _CodePage);
         }

@@ -65,9 +65,9 @@ namespace Briradex.DynamicRetail.PosDevices
                 // the message and leaves _DeviceName unchanged.
                 int resultCode = SmartCard.Open(deviceName);
                 // Waits up to 100 ms for exclusive access before ClaimDevice fails.
-                if (resultCode == 0 /*OPOS_SUCCESS*/)
+                if (resultCode == POS.Devices.Constants.OPOS_SUCCESS)
                     resultCode = SmartCard.ClaimDevice(100);
-                if (resultCode != 0)
+                if (resultCode != POS.Devices.Constants.OPOS_SUCCESS)
                     throw new InvalidOperationException(string.Format(System.Globalization.CultureInfo.InvariantCulture,
                                                                       Properties.Resources.ErrorOpeningDevice,
                                                                       deviceName));
@@ -107,10 +107,10 @@ namespace Briradex.DynamicRetail.PosDevices
         private void SmartCard_DataEvent(int Status)
         {
             string data = string.Empty;
-            int junk = 0;
+            int count = 0;
             // The second argument receives a count that is not used; only the read text is passed
             // on.
-            SmartCard.ReadData(11, ref junk, ref data);
+            SmartCard.ReadData(11, ref count, ref data);
 
             int sessionId = 0;
 
