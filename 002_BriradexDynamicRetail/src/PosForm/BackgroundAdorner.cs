@@ -14,9 +14,9 @@ namespace Briradex.DynamicRetail.PosForm
         /// <summary>
         /// Construct the Adorner class
         /// </summary>
-        /// <param name="el">The FrameworkElement rendered by and Adorned by this Adorner</param>
-        public BackgroundAdorner(UIElement el, Brush adornerBrush)
-            : base(el)
+        /// <param name="adornedElement">The FrameworkElement rendered by and Adorned by this Adorner</param>
+        public BackgroundAdorner(UIElement adornedElement, Brush adornerBrush)
+            : base(adornedElement)
         {
             _AdornerBrush = adornerBrush;
             // The shade only shows that the form is disabled; clicks pass through it.

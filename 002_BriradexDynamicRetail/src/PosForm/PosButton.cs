@@ -36,8 +36,7 @@ namespace Briradex.DynamicRetail.PosForm
         /// </summary>
         public TouchLayoutPropertyBag CreateTouchLayoutPropertyBag(string key)
         {
-            TouchLayoutPropertyBag bag = new TouchLayoutPropertyBag();
-            return (bag);
+            return new TouchLayoutPropertyBag();
         }
     }
 
@@ -91,18 +90,18 @@ namespace Briradex.DynamicRetail.PosForm
                 // button, and raises no PosButtonClick.
                 if (buttonBag.ButtonIsKeypad == true)
                 {
-                    Briradex.DynamicRetail.Controls.NumKeyPad nkp = new Briradex.DynamicRetail.Controls.NumKeyPad();
-                    nkp.KeypadStyle = Controls.KeyPadStyle.Standard;
-                    Grid.SetColumn(nkp, buttonBag.XPos);
-                    Grid.SetRow(nkp, buttonBag.YPos);
-                    Grid.SetColumnSpan(nkp, buttonBag.GridWidth);
-                    Grid.SetRowSpan(nkp, buttonBag.GridHeight);
+                    Briradex.DynamicRetail.Controls.NumKeyPad keyPad = new Briradex.DynamicRetail.Controls.NumKeyPad();
+                    keyPad.KeypadStyle = Controls.KeyPadStyle.Standard;
+                    Grid.SetColumn(keyPad, buttonBag.XPos);
+                    Grid.SetRow(keyPad, buttonBag.YPos);
+                    Grid.SetColumnSpan(keyPad, buttonBag.GridWidth);
+                    Grid.SetRowSpan(keyPad, buttonBag.GridHeight);
                     // This sets the dock on the page, not the keypad, so it only matters if the
                     // page sits in a DockPanel.
                     DockPanel.SetDock(this, Dock.Right);
-                    nkp.ButtonBackground = buttonBag.BackgroundBrush;
-                    nkp.ButtonForeground = buttonBag.ForegroundBrush;
-                    this.Children.Add(nkp);
+                    keyPad.ButtonBackground = buttonBag.BackgroundBrush;
+                    keyPad.ButtonForeground = buttonBag.ForegroundBrush;
+                    this.Children.Add(keyPad);
                 }
                 else
                 {
@@ -142,8 +141,7 @@ namespace Briradex.DynamicRetail.PosForm
                 // The stream is not closed here because the bitmap reads it lazily.
                 img.StreamSource = new System.IO.MemoryStream(propertyBag.BackgroundImageData);
                 img.EndInit();
-                ImageBrush backgroundImage = new ImageBrush(img);
-                this.Background = backgroundImage;
+                this.Background = new ImageBrush(img);
             }
             PageIndex = propertyBag.Index;
         }
@@ -244,10 +242,10 @@ namespace Briradex.DynamicRetail.PosForm
                     // shown.
                     if (_PropertyBag.ShowKeyInCaption == true)
                         tb.Text += "\n" + _PropertyBag.ShortCutKey;
-                    int lpv = 0;
+                    int loadPage = 0;
                     // A LoadPage that is not an integer, such as empty text, becomes 0.
-                    if (int.TryParse(_PropertyBag.LoadPage, out lpv))
-                        this.LoadPage = lpv;
+                    if (int.TryParse(_PropertyBag.LoadPage, out loadPage))
+                        this.LoadPage = loadPage;
                     else
                         this.LoadPage = 0;
                 }

@@ -356,13 +356,13 @@ namespace Briradex.DynamicRetail.PosForm
         Dictionary<string, BitmapImage> Images = new Dictionary<string, BitmapImage>(3);
         TouchButtonPropertyBag ClipBoardPropertyBag = null;
         private System.Xml.XmlDocument PosLayoutXmlDocument = new System.Xml.XmlDocument();
-        private System.Windows.Media.Brush Foreground = System.Windows.Media.Brushes.Black;
-        private System.Windows.Media.Brush Background = System.Windows.Media.Brushes.Transparent;
-        private double FontSize = 18;
+        private System.Windows.Media.Brush LayoutForeground = System.Windows.Media.Brushes.Black;
+        private System.Windows.Media.Brush LayoutBackground = System.Windows.Media.Brushes.Transparent;
+        private double LayoutFontSize = 18;
         private bool hasBackgroundImage = false;
         private bool _ContextMenuAllowed;
         private bool Disposed;
-        private AdornerLayer parentAdorner;
+        private AdornerLayer adornerLayer;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PosFormControl"/> class.
@@ -398,10 +398,10 @@ namespace Briradex.DynamicRetail.PosForm
             // GetAdornerLayer finds the layer of the AdornerDecorator in the XAML. Each FormPanel
             // child (the status bar and MainPanel) gets a BackgroundAdorner with the brush at
             // alpha 192, about 75% opaque. EnableForm toggles the whole layer.
-            parentAdorner = (AdornerLayer)AdornerLayer.GetAdornerLayer(PosPanel);
+            adornerLayer = AdornerLayer.GetAdornerLayer(PosPanel);
             foreach (FrameworkElement control in FormPanel.Children)
             {
-                parentAdorner.Add(new BackgroundAdorner(control, _AdornerBrush));
+                adornerLayer.Add(new BackgroundAdorner(control, _AdornerBrush));
             }
         }
 
@@ -506,20 +506,20 @@ namespace Briradex.DynamicRetail.PosForm
                                 case "FORECOLOR":
                                     if (Int32.TryParse(attribute.Value, out i))
                                     {
-                                        Foreground = General.ConvertToBrush(i);
-                                        Message_LeftButton.Foreground = Foreground;
-                                        Message_RightButton.Foreground = Foreground;
-                                        MessageFactBox.Foreground = Foreground;
+                                        LayoutForeground = General.ConvertToBrush(i);
+                                        Message_LeftButton.Foreground = LayoutForeground;
+                                        Message_RightButton.Foreground = LayoutForeground;
+                                        MessageFactBox.Foreground = LayoutForeground;
                                     }
                                     break;
                                 case "BACKCOLOR":
                                     if (Int32.TryParse(attribute.Value, out i))
                                     {
-                                        Background = General.ConvertToBrush(i);
-                                        Message_LeftButton.Background = Background;
-                                        Message_RightButton.Background = Background;
-                                        MessageFactBox.Background = Background;
-                                        this.TableBox.BackgroundBrush = Background;
+                                        LayoutBackground = General.ConvertToBrush(i);
+                                        Message_LeftButton.Background = LayoutBackground;
+                                        Message_RightButton.Background = LayoutBackground;
+                                        MessageFactBox.Background = LayoutBackground;
+                                        this.TableBox.BackgroundBrush = LayoutBackground;
                                     }
                                     break;
                                 case "FONTSIZE":
@@ -528,10 +528,10 @@ namespace Briradex.DynamicRetail.PosForm
                                     if (Double.TryParse(attribute.Value, out d))
                                         if (d > 0)
                                         {
-                                            FontSize = d;
-                                            Message_LeftButton.FontSize = FontSize;
-                                            Message_RightButton.FontSize = FontSize;
-                                            MessageFactBox.FontSize = FontSize;
+                                            LayoutFontSize = d;
+                                            Message_LeftButton.FontSize = LayoutFontSize;
+                                            Message_RightButton.FontSize = LayoutFontSize;
+                                            MessageFactBox.FontSize = LayoutFontSize;
                                         }
                                     break;
                                     case "COMPANYNAME":
@@ -551,22 +551,22 @@ namespace Briradex.DynamicRetail.PosForm
                                     {
                                         // Invalid base64 throws FormatException; empty content
                                         // gives a zero-length array, which is skipped.
-                                        byte[] buffy = Convert.FromBase64String(child.InnerXml);
-                                        if (buffy != null)
-                                            if (buffy.GetLength(0) > 0)
+                                        byte[] imageData = Convert.FromBase64String(child.InnerXml);
+                                        if (imageData != null)
+                                            if (imageData.GetLength(0) > 0)
                                             {
                                                 BitmapImage image = new BitmapImage();
                                                 image.BeginInit();
-                                                image.StreamSource = new System.IO.MemoryStream(buffy);
+                                                image.StreamSource = new System.IO.MemoryStream(imageData);
                                                 image.EndInit();
-                                                Background = new ImageBrush(image);
-                                                Message_LeftButton.Background = Background;
-                                                Message_RightButton.Background = Background;
-                                                MessageFactBox.Background = Background;
-                                                HeaderFactBox.Background = Background;
-                                                LineFactBox.Background = Background;
-                                                TotalFactBox.Background = Background;
-                                                this.TableBox.BackgroundBrush = Background;
+                                                LayoutBackground = new ImageBrush(image);
+                                                Message_LeftButton.Background = LayoutBackground;
+                                                Message_RightButton.Background = LayoutBackground;
+                                                MessageFactBox.Background = LayoutBackground;
+                                                HeaderFactBox.Background = LayoutBackground;
+                                                LineFactBox.Background = LayoutBackground;
+                                                TotalFactBox.Background = LayoutBackground;
+                                                this.TableBox.BackgroundBrush = LayoutBackground;
                                                 hasBackgroundImage = true;
                                             }
                                     }
@@ -579,14 +579,14 @@ namespace Briradex.DynamicRetail.PosForm
                                         SetElementSize(Logo, child, Offset, false);
                                         if (!string.IsNullOrEmpty(child.InnerXml))
                                         {
-                                            byte[] buffy = Convert.FromBase64String(child.InnerXml);
-                                            if (buffy != null)
-                                                if (buffy.GetLength(0) > 0)
+                                            byte[] imageData = Convert.FromBase64String(child.InnerXml);
+                                            if (imageData != null)
+                                                if (imageData.GetLength(0) > 0)
                                                 {
 
                                                     BitmapImage image = new BitmapImage();
                                                     image.BeginInit();
-                                                    image.StreamSource = new System.IO.MemoryStream(buffy);
+                                                    image.StreamSource = new System.IO.MemoryStream(imageData);
                                                     image.EndInit();
                                                     Logo.Source = image;
                                                 }
@@ -643,12 +643,12 @@ namespace Briradex.DynamicRetail.PosForm
             // Only the first child of the root is read, and every child of LAYOUTS must be an
             // element.
             XmlNode node = layout.DocumentElement.FirstChild;
-            foreach (XmlNode node2 in node.ChildNodes)
+            foreach (XmlNode childNode in node.ChildNodes)
             {
-                switch (node2.Name.ToUpperInvariant())
+                switch (childNode.Name.ToUpperInvariant())
                 {
                     case "LAYOUTS":
-                        foreach (XmlElement xElement in node2.ChildNodes)
+                        foreach (XmlElement xElement in childNode.ChildNodes)
                         {
                             switch (xElement.Name.ToUpperInvariant())
                             {
@@ -679,7 +679,7 @@ namespace Briradex.DynamicRetail.PosForm
         {
             // Every call ends a pending WaitForMessageButtonClick, whether enabling or disabling.
             _WaitingForButtonClick = false;
-            var exceptions = new[] { "MessageFactBox", "MessageButtonArea", "TouchArea", "MessageArea" };
+            var alwaysEnabled = new[] { "MessageFactBox", "MessageButtonArea", "TouchArea", "MessageArea" };
 
             // Only visible children are changed; collapsed ones keep their previous IsEnabled.
             // When disabling, the message parts and the touch area stay enabled.
@@ -690,13 +690,13 @@ namespace Briradex.DynamicRetail.PosForm
                     if (enable)
                         control.IsEnabled = true;
                     else
-                        control.IsEnabled = Array.IndexOf(exceptions, control.Name) >= 0;
+                        control.IsEnabled = Array.IndexOf(alwaysEnabled, control.Name) >= 0;
                 }
             }
 
             if (enable)
             {
-                parentAdorner.Visibility = Visibility.Collapsed;
+                adornerLayer.Visibility = Visibility.Collapsed;
                 PosPanel.Background = Brushes.Transparent;
                 MessageArea.Visibility = Visibility.Collapsed;
                 
@@ -709,7 +709,7 @@ namespace Briradex.DynamicRetail.PosForm
                 // MainPanel. For example, an 800-high panel gives top 200 and height 400. The
                 // ZIndex swap lifts MessageArea above PosPanel; enabling restores the XAML order
                 // (PosPanel 2, MessageArea 1).
-                parentAdorner.Visibility = Visibility.Visible;
+                adornerLayer.Visibility = Visibility.Visible;
                 MessageArea.Visibility = Visibility.Visible;
                 Canvas.SetLeft(MessageArea, 0);
                 MessageArea.Width = MainPanel.ActualWidth;
@@ -769,13 +769,12 @@ namespace Briradex.DynamicRetail.PosForm
         public bool WaitForMessageButtonClick()
         {
             _WaitingForButtonClick = true;
-            int handle = 0;
             // Any code that clears the flag ends the wait, including handlers that run inside
             // DoEvents during this loop.
             while (_WaitingForButtonClick)
             {
                 System.Windows.Forms.Application.DoEvents();
-                handle = NativeMethods.MsgWaitForMultipleObjects(0, IntPtr.Zero, true, 250, 255);
+                NativeMethods.MsgWaitForMultipleObjects(0, IntPtr.Zero, true, 250, 255);
             }
             _WaitingForButtonClick = false;
             return _yesButtonClicked;
@@ -784,16 +783,14 @@ namespace Briradex.DynamicRetail.PosForm
         public bool Confirm(string content, string yesButtonContent, string noButtonContent)
         {
             bool waitForButtonClick = (!string.IsNullOrEmpty(yesButtonContent) || !string.IsNullOrEmpty(noButtonContent));
-            bool result = Confirm(content, yesButtonContent, noButtonContent, waitForButtonClick);
-            return result;
+            return Confirm(content, yesButtonContent, noButtonContent, waitForButtonClick);
         }
 
         public bool Message(string content, string okButtonContent)
         {
             // The OK text goes on the right button with the left one empty. A click therefore
             // returns false, and only a missing OK text returns true.
-            bool result = Confirm(content, "", okButtonContent, !string.IsNullOrEmpty(okButtonContent));
-            return result;
+            return Confirm(content, "", okButtonContent, !string.IsNullOrEmpty(okButtonContent));
         }
 
         /// <summary>
@@ -832,14 +829,13 @@ namespace Briradex.DynamicRetail.PosForm
 
             if (result)
             {
-                int option = MessageFactBox.SelectedOption;
-                return option;
+                return MessageFactBox.SelectedOption;
             }
             else
                 return 0;
         }
 
-        private void MessageButtonClick_Click(object sender, RoutedEventArgs e)
+        private void MessageButton_Click(object sender, RoutedEventArgs e)
         {
             Button button = sender as Button;
             // While a caller is waiting, the click only records the answer and ends the wait.
@@ -878,40 +874,40 @@ namespace Briradex.DynamicRetail.PosForm
                 return false;
             // Shows only the panel whose name matches case-insensitively. Every TouchArea child
             // must be a PosTouchPanel for the cast.
-            foreach (PosTouchPanel issuer in this.TouchArea.Children)
+            foreach (PosTouchPanel touchPanel in this.TouchArea.Children)
             {
-                issuer.Visibility = (issuer.Name.ToUpperInvariant() == panel.Name.ToUpperInvariant()) ? Visibility.Visible : Visibility.Collapsed;
+                touchPanel.Visibility = (touchPanel.Name.ToUpperInvariant() == panel.Name.ToUpperInvariant()) ? Visibility.Visible : Visibility.Collapsed;
             }
             layout = layout.ToUpperInvariant();
-            bool flag = false;
+            bool pageShown = false;
             // Every child of the panel must be a PosTouchPage. Existing pages are only shown or
             // collapsed.
             foreach (UIElement control in panel.Children)
             {
-                PosTouchPage page2 = (PosTouchPage)control;
-                if ((page2.TouchLayout.ToUpperInvariant() == layout) && (page2.PageIndex == pageIndex))
+                PosTouchPage page = (PosTouchPage)control;
+                if ((page.TouchLayout.ToUpperInvariant() == layout) && (page.PageIndex == pageIndex))
                 {
-                    page2.Visibility = Visibility.Visible;
-                    page2.HorizontalAlignment = HorizontalAlignment.Stretch;
-                    page2.VerticalAlignment = VerticalAlignment.Stretch;
-                    flag = true;
+                    page.Visibility = Visibility.Visible;
+                    page.HorizontalAlignment = HorizontalAlignment.Stretch;
+                    page.VerticalAlignment = VerticalAlignment.Stretch;
+                    pageShown = true;
                 }
                 else
                 {
-                    page2.Visibility = Visibility.Collapsed;
+                    page.Visibility = Visibility.Collapsed;
                 }
             }
             // Pages are built on first request. The grid is padded to PadWidth columns and
             // PadHeight rows, and the page is stored with the upper-cased layout name so later
             // calls find it.
-            if (!flag)
+            if (!pageShown)
             {
                 TouchLayoutPropertyBag bag = panel.TouchLayoutPropertyBags[layout];
-                foreach (TouchPagePropertyBag page3 in bag.TouchPagePropertyBags)
+                foreach (TouchPagePropertyBag pageBag in bag.TouchPagePropertyBags)
                 {
-                    if (page3.Index == pageIndex)
+                    if (pageBag.Index == pageIndex)
                     {
-                        PosTouchPage page = new PosTouchPage(page3, this.Offset);
+                        PosTouchPage page = new PosTouchPage(pageBag, this.Offset);
                         while (page.ColumnDefinitions.Count < bag.PadWidth)
                         {
                             page.ColumnDefinitions.Add(new ColumnDefinition());
@@ -926,11 +922,11 @@ namespace Briradex.DynamicRetail.PosForm
                         page.Visibility = Visibility.Visible;
                         page.PosButtonClick += page_PosButtonClick;
                         panel.Children.Add(page);
-                        flag = true;
+                        pageShown = true;
                     }
                 }
             }
-            return flag;
+            return pageShown;
         }
 
         void page_PosButtonClick(object sender, TouchButtonEventArgs e)
@@ -1150,10 +1146,10 @@ namespace Briradex.DynamicRetail.PosForm
             // A null or empty string clears the image.
             if (!string.IsNullOrEmpty(base64Image))
             {
-                byte[] buffy = Convert.FromBase64String(base64Image);
+                byte[] imageData = Convert.FromBase64String(base64Image);
                 BitmapImage image = new BitmapImage();
                 image.BeginInit();
-                image.StreamSource = new System.IO.MemoryStream(buffy);
+                image.StreamSource = new System.IO.MemoryStream(imageData);
                 image.EndInit();
                 imageControl.Source = image;
             }
@@ -1183,9 +1179,9 @@ namespace Briradex.DynamicRetail.PosForm
 
             BitmapImage image = new BitmapImage();
             // base64Image must be valid base64; invalid text throws FormatException.
-            byte[] buffy = Convert.FromBase64String(base64Image);
+            byte[] imageData = Convert.FromBase64String(base64Image);
             image.BeginInit();
-            image.StreamSource = new System.IO.MemoryStream(buffy);
+            image.StreamSource = new System.IO.MemoryStream(imageData);
             image.EndInit();
             this.Images[imageName] = image;
         }
@@ -1303,8 +1299,8 @@ namespace Briradex.DynamicRetail.PosForm
             FormPanel.Visibility = Visibility.Collapsed;
             ScreenLock.Visibility = Visibility.Visible;
             ScreenLockImage.Source = Logo.Source;
-            ScreenLockText1.Text = name;
-            ScreenLockText2.Text = link;
+            ScreenLockName.Text = name;
+            ScreenLockLink.Text = link;
             MoveLockScreenLogoAround();
             // The logo moves every 10 seconds while the screen is locked.
             ScreenLockTimer.Interval = new TimeSpan(0, 0, 10);

@@ -19,7 +19,7 @@ namespace Briradex.DynamicRetail.PosForm
     {
         /// <summary>
         /// This is raised for both a selection change (last argument false) and a double-click
-        /// (last argument true), with -1 in the action slot.
+        /// (last argument true), with -1 in the column slot.
         /// </summary>
         public event EventHandler<ActionButtonEventArgs> OnSelectionChanged;
 
@@ -169,7 +169,7 @@ namespace Briradex.DynamicRetail.PosForm
                 // from experience - the effective height for the list wont be this
                 totalHeight -= 45.0;
                 
-                totalHeight /= (double) numberOfRows;
+                totalHeight /= numberOfRows;
 
                 // modify the row height:
                 Style itemContainerStyle = new Style(typeof(ListViewItem), listView1.ItemContainerStyle);
@@ -249,73 +249,73 @@ namespace Briradex.DynamicRetail.PosForm
         {
             GridViewColumn gcol = new GridViewColumn();
             DataTemplate cellTemplate = new DataTemplate();
-            FrameworkElementFactory spcell = null;
+            FrameworkElementFactory cellFactory = null;
             TextAlignment textAlignment = TextAlignment.Left;
-            Style headerAlignment = listView1.Resources["GridViewColumnHeader"] as Style;
+            Style headerStyle = listView1.Resources["GridViewColumnHeader"] as Style;
             switch (type)
             {
                 case "System.Boolean":
-                    spcell = new FrameworkElementFactory(typeof(CheckBox));
-                    spcell.SetValue(CheckBox.HorizontalAlignmentProperty, HorizontalAlignment.Center);
-                    spcell.SetValue(CheckBox.NameProperty, fieldName);
-                    spcell.SetValue(CheckBox.IsThreeStateProperty, false);
-                    spcell.SetBinding(CheckBox.IsCheckedProperty, new Binding(fieldName));
-                    spcell.SetValue(CheckBox.MarginProperty, new Thickness(5));
+                    cellFactory = new FrameworkElementFactory(typeof(CheckBox));
+                    cellFactory.SetValue(CheckBox.HorizontalAlignmentProperty, HorizontalAlignment.Center);
+                    cellFactory.SetValue(CheckBox.NameProperty, fieldName);
+                    cellFactory.SetValue(CheckBox.IsThreeStateProperty, false);
+                    cellFactory.SetBinding(CheckBox.IsCheckedProperty, new Binding(fieldName));
+                    cellFactory.SetValue(CheckBox.MarginProperty, new Thickness(5));
                    
                     textAlignment = TextAlignment.Center;
-                    headerAlignment = listView1.Resources["CenteredGridViewColumnHeader"] as Style;
+                    headerStyle = listView1.Resources["CenteredGridViewColumnHeader"] as Style;
                     break;
                 case "System.DateTime":
-                    spcell = new FrameworkElementFactory(typeof(Label));
-                    spcell.SetValue(Label.HorizontalContentAlignmentProperty, HorizontalAlignment.Left);
-                    spcell.SetValue(Label.NameProperty, fieldName);
-                    spcell.SetBinding(Label.ContentProperty, new Binding(fieldName) {Converter = new DateConverter()});
-                    spcell.SetValue(Label.MarginProperty, new Thickness(5));
-                    headerAlignment = listView1.Resources["LeftAlignedGridViewColumnHeader"] as Style;
+                    cellFactory = new FrameworkElementFactory(typeof(Label));
+                    cellFactory.SetValue(Label.HorizontalContentAlignmentProperty, HorizontalAlignment.Left);
+                    cellFactory.SetValue(Label.NameProperty, fieldName);
+                    cellFactory.SetBinding(Label.ContentProperty, new Binding(fieldName) {Converter = new DateConverter()});
+                    cellFactory.SetValue(Label.MarginProperty, new Thickness(5));
+                    headerStyle = listView1.Resources["LeftAlignedGridViewColumnHeader"] as Style;
                     textAlignment = TextAlignment.Left;
                     break;
                 case "System.Decimal":
                 case "System.Int32":
                 case "System.Int64":
-                    spcell = new FrameworkElementFactory(typeof(TextBlock));
-                    spcell.SetValue(TextBlock.TextAlignmentProperty, TextAlignment.Right);
-                    spcell.SetValue(TextBlock.NameProperty, fieldName);
-                    spcell.SetBinding(TextBlock.TextProperty, new Binding(fieldName) {Converter=new BlankZeroConverter()});
-                    spcell.SetValue(TextBlock.MarginProperty, new Thickness(5));
-                    headerAlignment = listView1.Resources["RightAlignedGridViewColumnHeader"] as Style;
+                    cellFactory = new FrameworkElementFactory(typeof(TextBlock));
+                    cellFactory.SetValue(TextBlock.TextAlignmentProperty, TextAlignment.Right);
+                    cellFactory.SetValue(TextBlock.NameProperty, fieldName);
+                    cellFactory.SetBinding(TextBlock.TextProperty, new Binding(fieldName) {Converter=new BlankZeroConverter()});
+                    cellFactory.SetValue(TextBlock.MarginProperty, new Thickness(5));
+                    headerStyle = listView1.Resources["RightAlignedGridViewColumnHeader"] as Style;
                     textAlignment = TextAlignment.Right;
                     break;
                 case "System.Windows.Controls.Button":
-                    spcell = new FrameworkElementFactory(typeof(Button));
-                    spcell.SetValue(Button.NameProperty, fieldName);
-                    spcell.SetBinding(Button.ContentProperty, new Binding(fieldName));
+                    cellFactory = new FrameworkElementFactory(typeof(Button));
+                    cellFactory.SetValue(Button.NameProperty, fieldName);
+                    cellFactory.SetBinding(Button.ContentProperty, new Binding(fieldName));
                     // Every button built from this template routes its clicks to ClickButton.
-                    spcell.AddHandler(Button.ClickEvent, new RoutedEventHandler(ClickButton));
-                    spcell.SetValue(Button.MarginProperty, new Thickness(2));
-                    spcell.SetValue(Button.HorizontalAlignmentProperty, HorizontalAlignment.Stretch);
-                    spcell.SetValue(Button.HorizontalContentAlignmentProperty, HorizontalAlignment.Center);
+                    cellFactory.AddHandler(Button.ClickEvent, new RoutedEventHandler(ClickButton));
+                    cellFactory.SetValue(Button.MarginProperty, new Thickness(2));
+                    cellFactory.SetValue(Button.HorizontalAlignmentProperty, HorizontalAlignment.Stretch);
+                    cellFactory.SetValue(Button.HorizontalContentAlignmentProperty, HorizontalAlignment.Center);
                     // The column number is written with the invariant culture so that int.TryParse
                     // in ClickButton reads it back.
-                    spcell.SetValue(Button.CommandParameterProperty, columnNo.ToString(CultureInfo.InvariantCulture));
+                    cellFactory.SetValue(Button.CommandParameterProperty, columnNo.ToString(CultureInfo.InvariantCulture));
                     textAlignment = TextAlignment.Center;
-                    headerAlignment = listView1.Resources["CenteredGridViewColumnHeader"] as Style;
+                    headerStyle = listView1.Resources["CenteredGridViewColumnHeader"] as Style;
                     break;
                 default:
-                    spcell = new FrameworkElementFactory(typeof(TextBlock));
-                    spcell.SetValue(TextBlock.TextAlignmentProperty, TextAlignment.Left);
-                    spcell.SetValue(TextBlock.NameProperty, fieldName);
-                    spcell.SetValue(TextBlock.TextWrappingProperty, TextWrapping.Wrap);
-                    spcell.SetBinding(TextBlock.TextProperty, new Binding(fieldName));
-                    spcell.SetValue(TextBlock.MarginProperty, new Thickness(5));
+                    cellFactory = new FrameworkElementFactory(typeof(TextBlock));
+                    cellFactory.SetValue(TextBlock.TextAlignmentProperty, TextAlignment.Left);
+                    cellFactory.SetValue(TextBlock.NameProperty, fieldName);
+                    cellFactory.SetValue(TextBlock.TextWrappingProperty, TextWrapping.Wrap);
+                    cellFactory.SetBinding(TextBlock.TextProperty, new Binding(fieldName));
+                    cellFactory.SetValue(TextBlock.MarginProperty, new Thickness(5));
                     textAlignment = TextAlignment.Left;
-                    headerAlignment = listView1.Resources["LeftAlignedGridViewColumnHeader"] as Style;
+                    headerStyle = listView1.Resources["LeftAlignedGridViewColumnHeader"] as Style;
                     break;
             }
-            cellTemplate.VisualTree = spcell;
+            cellTemplate.VisualTree = cellFactory;
             gcol.Header = headerText;
             gcol.CellTemplate = cellTemplate;
-            gcol.Width = (double)width;
-            gcol.HeaderContainerStyle = headerAlignment;
+            gcol.Width = width;
+            gcol.HeaderContainerStyle = headerStyle;
 
             gridview.Columns.Add(gcol);
             return true;
@@ -333,7 +333,7 @@ namespace Briradex.DynamicRetail.PosForm
         {
             if (OnSelectionChanged != null)
             {
-                OnSelectionChanged(sender, new ActionButtonEventArgs(listView1.SelectedIndex, /*action*/ -1, /*return*/ false));
+                OnSelectionChanged(sender, new ActionButtonEventArgs(listView1.SelectedIndex, /*column*/ -1, /*return*/ false));
             }
         }
 
@@ -563,7 +563,7 @@ namespace Briradex.DynamicRetail.PosForm
             if (OnSelectionChanged != null)
             {
                 // The double-clicked row is reported with true in the last argument.
-                OnSelectionChanged(sender, new ActionButtonEventArgs(listView1.SelectedIndex, /*action*/ -1, /*return*/ true));
+                OnSelectionChanged(sender, new ActionButtonEventArgs(listView1.SelectedIndex, /*column*/ -1, /*return*/ true));
             }
         }
     }
