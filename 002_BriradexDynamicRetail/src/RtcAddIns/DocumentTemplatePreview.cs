@@ -17,7 +17,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
     public class DocumentTemplatePreview : WinFormsControlAddInBase
     {
         // .NET clr controls references
-        private StackPanel lv = new StackPanel();
+        private StackPanel linesPanel = new StackPanel();
         private Grid grid = new Grid();
         private ElementHost _host = new ElementHost();
 
@@ -36,7 +36,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             // The panel sits inside a white grid with a 10-unit margin, and the host fills its
             // container at 200 units until the first resize.
-            grid.Children.Add(lv);
+            grid.Children.Add(linesPanel);
             grid.Margin = new System.Windows.Thickness(10.0);
             _host.Child = grid;
             _host.Height = 200;
@@ -44,15 +44,15 @@ namespace Briradex.DynamicRetail.RtcAddIns
             
             grid.Background = System.Windows.Media.Brushes.White;
 
-            lv.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-            lv.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-            lv.Margin = new System.Windows.Thickness(10.0);
+            linesPanel.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+            linesPanel.VerticalAlignment = System.Windows.VerticalAlignment.Top;
+            linesPanel.Margin = new System.Windows.Thickness(10.0);
             _host.BackColor = System.Drawing.SystemColors.AppWorkspace;
             // LoadFinished waits until the host shows the control, when it has subscribed.
             _host.HandleCreated += new EventHandler(_host_HandleCreated);
             // The handler is attached only after the host is built, so every later change in the
             // panel's height drives the size requested from the client.
-            lv.SizeChanged += new SizeChangedEventHandler(lv_SizeChanged);
+            linesPanel.SizeChanged += new SizeChangedEventHandler(linesPanel_SizeChanged);
             return _host;
         }
 
@@ -63,22 +63,22 @@ namespace Briradex.DynamicRetail.RtcAddIns
                 LoadFinished(this, new RoutedEventArgs());
         }
 
-        void lv_SizeChanged(object sender, SizeChangedEventArgs e)
+        void linesPanel_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // ActualHeight can be NaN before layout; such passes are skipped so no bogus size is
             // requested.
-            if (!Double.IsNaN(lv.ActualHeight))
+            if (!Double.IsNaN(linesPanel.ActualHeight))
             {
-                int lvHeight = Convert.ToInt32(lv.ActualHeight);
+                int panelHeight = Convert.ToInt32(linesPanel.ActualHeight);
                 // This adds back the panel's 10-unit margin on top and bottom; e.g. a 180-unit
                 // panel requests 200.
-                lvHeight = lvHeight + 20;
+                panelHeight = panelHeight + 20;
                 // The size is applied only when the rounded height changes, so repeated layout
                 // passes do not resend the same request.
-                if (lastHeight != lvHeight)
+                if (lastHeight != panelHeight)
                 {
-                    lastHeight = lvHeight;
-                    ApplySize(null, new DisplaySize(lvHeight, lvHeight, 0));
+                    lastHeight = panelHeight;
+                    ApplySize(null, new DisplaySize(panelHeight, panelHeight, 0));
                 }
             }        
         }
@@ -118,7 +118,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
         [ApplicationVisible]
         public void Clear()
         {
-            lv.Children.Clear();
+            linesPanel.Children.Clear();
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
                         break;
                 }
                 txt.Text = line.Text;
-                lv.Children.Add(txt);
+                linesPanel.Children.Add(txt);
             }                
         }
     }

@@ -74,25 +74,25 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             // Needs _form, so it must run after LoadFinished; the first child of the form is taken
             // as the page's root container.
-            Control codeunit = this._form.Controls[0];
-            if (codeunit != null)
+            Control rootContainer = this._form.Controls[0];
+            if (rootContainer != null)
             {
                 
-                foreach (Control layoutPlaceholder in codeunit.Controls)
+                foreach (Control layoutPlaceholder in rootContainer.Controls)
                 {
                     // Matches client-internal types by full name, so a change to those type names
                     // disables hiding without any error.
                     if (layoutPlaceholder.GetType().ToString() == "Microsoft.Dynamics.Framework.UI.WinForms.LayoutPlaceholder")
                     {
-                        foreach (Control actionContainers in layoutPlaceholder.Controls)
+                        foreach (Control container in layoutPlaceholder.Controls)
                         {
-                            string controlType = actionContainers.GetType().ToString();
+                            string controlType = container.GetType().ToString();
                             if (controlType != "Microsoft.Dynamics.Framework.UI.WinForms.LayoutPlaceholder")
                             {                                
                                 // Hides every non-placeholder container; the ActionBar stays
                                 // visible only when hideCommandButtons is false.
                                 if (hideCommandButtons || !hideCommandButtons && controlType != "Microsoft.Dynamics.Framework.UI.WinForms.ActionBar")
-                                    actionContainers.Visible = false;
+                                    container.Visible = false;
                             }
                         }
                     }
@@ -199,8 +199,8 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             // Centers on the screen size from General, not the working area of the monitor that
             // holds the form.
-            this._form.Left = Convert.ToInt32((General.ScreenWidth - this._form.Width) / 2);
-            this._form.Top = Convert.ToInt32((General.ScreenHeight - this._form.Height) / 2);
+            this._form.Left = (General.ScreenWidth - this._form.Width) / 2;
+            this._form.Top = (General.ScreenHeight - this._form.Height) / 2;
         }
 
         [ApplicationVisible]
@@ -210,15 +210,15 @@ namespace Briradex.DynamicRetail.RtcAddIns
             {
                 // -1 is returned when the screen cannot be determined, for example before the form
                 // is found.
-                Int32 _width = -1;
+                Int32 width = -1;
                 try
                 {
-                    _width = System.Windows.Forms.Screen.FromControl(this._form).WorkingArea.Width;
+                    width = System.Windows.Forms.Screen.FromControl(this._form).WorkingArea.Width;
                 }
                 catch
                 {
                 }
-                return _width;
+                return width;
 
             }
         }
@@ -228,15 +228,15 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             get
             {
-                Int32 _height = -1;
+                Int32 height = -1;
                 try
                 {
-                    _height = System.Windows.Forms.Screen.FromControl(this._form).WorkingArea.Height;
+                    height = System.Windows.Forms.Screen.FromControl(this._form).WorkingArea.Height;
                 }
                 catch
                 {
                 }
-                return _height;
+                return height;
             }
         }
 

@@ -69,7 +69,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
         #region Overrides
         protected override Control CreateControl()
         {
-            _keyPadControl = new NumKeyPadControl(0, false);
+            _keyPadControl = new NumKeyPadControl((int)KeyPadStyle.Standard, false);
             _keyPadControl.Dock = DockStyle.Fill;
 
             // LoadFinished waits until the host shows the pad, when it has subscribed.

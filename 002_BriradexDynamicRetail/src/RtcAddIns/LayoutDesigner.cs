@@ -74,9 +74,9 @@ namespace Briradex.DynamicRetail.RtcAddIns
         public TouchButtonPropertyBag GetNewTouchButton(Int32 pageIndex, Int32 buttonId)
         {
              // Fails if the designer was not created in CreateControl.
-             TouchButton _button = this._Designer.CreateButton(pageIndex, buttonId);
+             TouchButton button = this._Designer.CreateButton(pageIndex, buttonId);
             // A failure the designer has already shown gives null.
-            return _button == null ? null : _button.PropertyBag;
+            return button == null ? null : button.PropertyBag;
         }
 
         [ApplicationVisible]

@@ -68,14 +68,12 @@ namespace Briradex.DynamicRetail.RtcAddIns
                 {
                     t.Stop();
 
-                    int firstValue = 600;
-                    int preferredWidth = Convert.ToInt32(Math.Round(_Editor.MinWidth));
-                    int secondValue = 300;
-                    int preferredHeight = Convert.ToInt32(Math.Round(_Editor.MinHeight));
+                    int width = 600;
+                    int height = 300;
 
                     // Each bound is a value and three times that value: widths 600 to 1800,
                     // heights 300 to 900.
-                    base.ApplySize(new DisplaySize(firstValue, firstValue, firstValue * 3), new DisplaySize(secondValue, secondValue, secondValue * 3));
+                    base.ApplySize(new DisplaySize(width, width, width * 3), new DisplaySize(height, height, height * 3));
 
                     // Fires at most once, since the timer was stopped above.
                     if (this.LoadFinished != null)
@@ -141,18 +139,18 @@ namespace Briradex.DynamicRetail.RtcAddIns
                 {
                     byte[] inbuf = Convert.FromBase64String(value);
                     var length = inbuf.Length;
-                    byte length_upper;
+                    byte textLength;
                     byte[] buffer;
 
                     // A decoded buffer of up to 256 bytes is read as a one-byte length followed by
                     // the text; bytes past that length are dropped.
                     if (length <= 256)
                     {
-                        length_upper = inbuf[0];
-                        if (inbuf.Length >= length_upper + 1)
+                        textLength = inbuf[0];
+                        if (inbuf.Length >= textLength + 1)
                         {
-                            buffer = new byte[length_upper];
-                            System.Buffer.BlockCopy(inbuf, 1, buffer, 0, length_upper);
+                            buffer = new byte[textLength];
+                            System.Buffer.BlockCopy(inbuf, 1, buffer, 0, textLength);
                             inbuf = buffer;
                         }
                     }

@@ -63,7 +63,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
             if (!AdditionalTimers.ContainsKey(name))
             {
                 AdditionalTimers.Add(name, new System.Windows.Forms.Timer());
-                AdditionalTimers[name].Tick += new EventHandler(PosFormControl_Tick);
+                AdditionalTimers[name].Tick += new EventHandler(AdditionalTimer_Tick);
                 AdditionalTimers[name].Tag = name;
             }
 
@@ -96,7 +96,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
 
         }
 
-        void PosFormControl_Tick(object sender, EventArgs e)
+        void AdditionalTimer_Tick(object sender, EventArgs e)
         {
             if (TimerElapsed != null)
                 TimerElapsed(sender, new TimerElapsedEventArgs((sender as System.Windows.Forms.Timer).Tag as string));
@@ -112,7 +112,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
             _PosFormControl.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
             _PosFormControl.VerticalAlignment = System.Windows.VerticalAlignment.Stretch;
 
-            _PosFormControl.KeyUp += new System.Windows.Input.KeyEventHandler(PosWindow_KeyUp);
+            _PosFormControl.KeyUp += new System.Windows.Input.KeyEventHandler(_PosFormControl_KeyUp);
             _PosFormControl.KeyDown += new System.Windows.Input.KeyEventHandler(_PosFormControl_KeyDown);
             // Stays hidden until InitializeForm has loaded a layout. Hidden, unlike Collapsed,
             // still reserves the control's layout space.
@@ -168,20 +168,20 @@ namespace Briradex.DynamicRetail.RtcAddIns
                     frm.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
                     // Indexing an empty Controls collection throws, which lands in the catch below
                     // and is retried on the next tick.
-                    System.Windows.Forms.Control c = frm.Controls[0];
-                    if (c != null)
+                    System.Windows.Forms.Control rootContainer = frm.Controls[0];
+                    if (rootContainer != null)
                     {
-                        foreach (System.Windows.Forms.Control c1 in c.Controls)
-                            if (c1.GetType().ToString() == "Microsoft.Dynamics.Framework.UI.WinForms.LayoutPlaceholder")
+                        foreach (System.Windows.Forms.Control placeholder in rootContainer.Controls)
+                            if (placeholder.GetType().ToString() == "Microsoft.Dynamics.Framework.UI.WinForms.LayoutPlaceholder")
                             {
-                                c1.BackColor = System.Drawing.Color.Black;
-                                foreach (System.Windows.Forms.Control c2 in c1.Controls)
-                                    if (c2.GetType().ToString() != "Microsoft.Dynamics.Framework.UI.WinForms.LayoutPlaceholder")
+                                placeholder.BackColor = System.Drawing.Color.Black;
+                                foreach (System.Windows.Forms.Control child in placeholder.Controls)
+                                    if (child.GetType().ToString() != "Microsoft.Dynamics.Framework.UI.WinForms.LayoutPlaceholder")
                                     {
                                         // Hides every non-placeholder child of each placeholder,
                                         // which leaves only the nested placeholders, including the
                                         // one holding this add-in.
-                                        c2.Visible = false;
+                                        child.Visible = false;
                                     }
                             }
                     }
@@ -197,7 +197,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
             }
         }
 
-        void PosWindow_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
+        void _PosFormControl_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
             if (KeyUp != null)
             {
@@ -326,7 +326,6 @@ namespace Briradex.DynamicRetail.RtcAddIns
         [ApplicationVisible]
         public bool ActivateScanBox()
         {
-            ScanBox scanBox = this.ScanBox;
             if (this.ScanBox == null) throw new NullReferenceException("Scanbox is not initialized");
 
             System.Windows.Controls.TextBox txtBox = this.ScanBox.DataEntry;

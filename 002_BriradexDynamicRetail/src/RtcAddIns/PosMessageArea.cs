@@ -47,7 +47,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
 
             _logo = new PictureBox();
             // The logo comes from the assembly's embedded resources.
-            _logo.Image = (Image)Resources.White_Ananas_small;
+            _logo.Image = Resources.White_Ananas_small;
             _logo.SizeMode = PictureBoxSizeMode.Zoom;
             // The logo is 60 by 60 and starts 10 pixels from the left, level with the text top.
             _logo.Size = new Size(60, 60);

@@ -41,8 +41,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
             messageBox.SetMessageContent(content);
             // ShowDialog returns a nullable result; a closed dialog with no choice counts as
             // false.
-            Boolean? result = messageBox.ShowDialog();
-            return result.GetValueOrDefault() && result.HasValue;
+            return messageBox.ShowDialog() == true;
         }
         [ApplicationVisible]
         public static void Message(string content, string okButtonContent)

@@ -60,7 +60,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
            if(!AdditionalTimers.ContainsKey(name)) 
             {
                 AdditionalTimers.Add(name, new System.Windows.Forms.Timer());
-                AdditionalTimers[name].Tick += new EventHandler(PosFormControl_Tick);
+                AdditionalTimers[name].Tick += new EventHandler(AdditionalTimer_Tick);
                 AdditionalTimers[name].Tag = name;
             }
             
@@ -91,7 +91,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
         [ApplicationVisible]
         public event EventHandler<TimerElapsedEventArgs> TimerElapsed;
 
-        private void PosFormControl_Tick(object sender, EventArgs e)
+        private void AdditionalTimer_Tick(object sender, EventArgs e)
         {
             // The sender is always a named timer whose Tag is its name.
             if (TimerElapsed != null) TimerElapsed(sender, new TimerElapsedEventArgs((sender as System.Windows.Forms.Timer).Tag as string));

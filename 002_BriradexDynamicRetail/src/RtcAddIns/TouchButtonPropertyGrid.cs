@@ -33,7 +33,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
 
         // .NET clr controls references
         private System.Windows.Forms.PropertyGrid _ButtonProperties = new System.Windows.Forms.PropertyGrid();
-        private Briradex.DynamicRetail.Designer.TouchButton _PropertyBag = new Briradex.DynamicRetail.Designer.TouchButton(0,0);
+        private Briradex.DynamicRetail.Designer.TouchButton _TouchButton = new Briradex.DynamicRetail.Designer.TouchButton(0,0);
         /// <summary>
         /// Create the Control, include event handler on each button
         /// </summary>
@@ -41,15 +41,15 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             // The grid edits the internal button directly; the host exchanges values only through
             // the property bag.
-            _ButtonProperties.SelectedObject = _PropertyBag;
+            _ButtonProperties.SelectedObject = _TouchButton;
             _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
             _ButtonProperties.PropertySortChanged +=
                 new EventHandler(_ButtonProperties_PropertySortChanged);
             _ButtonProperties.Dock = System.Windows.Forms.DockStyle.Fill;
             // The button's lookup and validation requests are relayed to the host through this
             // add-in's events.
-            _PropertyBag.NavLookup += new EventHandler<TouchButtonEventArgs>(_PropertyBag_NavLookup);
-            _PropertyBag.ValidateProperty += new EventHandler<ButtonValidateEventArgs>(_PropertyBag_ValidateProperty);
+            _TouchButton.NavLookup += new EventHandler<TouchButtonEventArgs>(_TouchButton_NavLookup);
+            _TouchButton.ValidateProperty += new EventHandler<ButtonValidateEventArgs>(_TouchButton_ValidateProperty);
             // LoadFinished waits until the host shows the grid, when it has subscribed.
             _ButtonProperties.HandleCreated += new EventHandler(_ButtonProperties_HandleCreated);
             return _ButtonProperties;
@@ -76,7 +76,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
                 _ButtonProperties.PropertySort = System.Windows.Forms.PropertySort.Categorized;
         }
 
-        private void _PropertyBag_ValidateProperty(object sender, ButtonValidateEventArgs e)
+        private void _TouchButton_ValidateProperty(object sender, ButtonValidateEventArgs e)
         {
             // With no host subscriber, the request is dropped and the event arguments come back
             // unchanged.
@@ -86,7 +86,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
             }
         }
 
-        private void _PropertyBag_NavLookup(object sender, TouchButtonEventArgs e)
+        private void _TouchButton_NavLookup(object sender, TouchButtonEventArgs e)
         {
             // With no host subscriber, the lookup request is ignored.
             if (ButtonNavLookup != null)
@@ -109,15 +109,15 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             get
             {
-                return _PropertyBag.PropertyBag;
+                return _TouchButton.PropertyBag;
             } 
             set
             {
 
                 // The incoming bag is applied to the existing button. The grid is then given the
                 // object again and refreshed so it shows the new values, not cached ones.
-                _PropertyBag.ApplyPropertyBag(value, true);
-                _ButtonProperties.SelectedObject = _PropertyBag;
+                _TouchButton.ApplyPropertyBag(value, true);
+                _ButtonProperties.SelectedObject = _TouchButton;
                 _ButtonProperties.Refresh();   
             }
         }

@@ -77,12 +77,12 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             // Only Index is set here; every other page property keeps the defaults of a new
             // TouchPagePropertyBag.
-            TouchPagePropertyBag property = new TouchPagePropertyBag();
-            property.Index = pageIndex;
+            TouchPagePropertyBag pageBag = new TouchPagePropertyBag();
+            pageBag.Index = pageIndex;
             // Designer is only set inside CreateControl (or by the host), so calling this before
             // the control exists throws a NullReferenceException.
-            TouchPage pPage = Designer.CreatePage(property);
-            return pPage.PropertyBag;
+            TouchPage page = Designer.CreatePage(pageBag);
+            return page.PropertyBag;
         }
 
         [ApplicationVisible]
@@ -90,15 +90,14 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             // Same precondition as CreateNewPage: the designer must already exist. The returned
             // bag belongs to the new button.
-            TouchButton pButton = Designer.CreateButton(pageIndex, buttonId);
-            return pButton.PropertyBag;
+            TouchButton button = Designer.CreateButton(pageIndex, buttonId);
+            return button.PropertyBag;
         }
 
         [ApplicationVisible]
         public TouchLayoutPropertyBag CreateNewTouchLayoutPropertyBag()
         {
-            TouchLayoutPropertyBag retVal = Designer.CreateTouchLayout();
-            return retVal;
+            return Designer.CreateTouchLayout();
         }
 
         /// <summary>
@@ -120,7 +119,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
         /// <summary>
         /// Starts as an empty string rather than null, so Value never returns null.
         /// </summary>
-        string _TouchPage = "";
+        string _Value = "";
 
         ElementHost _elementHost = null;
         TouchScreenDesigner _Designer = null;
@@ -256,7 +255,7 @@ namespace Briradex.DynamicRetail.RtcAddIns
         {
             get
             {
-                return _TouchPage;
+                return _Value;
             }
             set
             {
@@ -265,11 +264,11 @@ namespace Briradex.DynamicRetail.RtcAddIns
                 if (!String.IsNullOrEmpty(value))
                 {
                     // Assigning the same string again is a no-op.
-                    if (value != _TouchPage)
+                    if (value != _Value)
                     {
                         try
                         {
-                            _TouchPage = value;
+                            _Value = value;
                         }
                         catch (Exception ex)
                         {
