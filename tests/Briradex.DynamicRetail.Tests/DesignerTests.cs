@@ -100,11 +100,18 @@ namespace Briradex.DynamicRetail.Tests
         }
 
         [Fact]
-        public void SerializerRefusesAFileThatHoldsNoLayout()
+        public void SerializerLoadsOnlyWhatALayoutHolds()
         {
             string file = Path.GetTempFileName();
             try
             {
+                // A button's Location and Size are System.Drawing types.
+                foreach (object bound in new object[] { new System.Drawing.Point(2, 4), new System.Drawing.Size(10, 11) })
+                {
+                    Serializer.SerializeObject(file, bound);
+                    Assert.Equal(bound, Serializer.DeserializeObject(file));
+                }
+
                 Serializer.SerializeObject(file, new System.Collections.ArrayList { "SALES" });
                 Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Serializer.DeserializeObject(file));
             }

@@ -47,7 +47,8 @@ namespace Briradex.DynamicRetail.Designer
         }
         /// <summary>
         /// Binds only the types a layout is made of: this library's own, the collections, primitives
-        /// and strings they hold, and WindowsBase's Rect, Point and Size.
+        /// and strings they hold, WindowsBase's Rect, and the System.Drawing Point and Size of a
+        /// button's Location and Size.
         /// </summary>
         private sealed class LayoutBinder : SerializationBinder
         {
@@ -71,7 +72,7 @@ namespace Briradex.DynamicRetail.Designer
                         && IsLayoutType(type.GetGenericArguments()[0]);
                 return type.IsPrimitive || type == typeof(string) || type == typeof(decimal)
                     || type.Assembly == typeof(Serializer).Assembly
-                    || type == typeof(Rect) || type == typeof(Point) || type == typeof(Size);
+                    || type == typeof(Rect) || type == typeof(System.Drawing.Point) || type == typeof(System.Drawing.Size);
             }
         }
     }
