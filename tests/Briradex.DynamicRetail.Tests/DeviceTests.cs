@@ -154,6 +154,9 @@ namespace Briradex.DynamicRetail.Tests
                         picture.Save(Path.Combine(folder, "offer.png"), System.Drawing.Imaging.ImageFormat.Png);
                     Assert.True(PumpUntil(() => imageBox.Image != null));
                     Assert.True(imageBox.Visible);
+                    // The browser with no refresh stops the slideshow's timer, which outlives the form
+                    // and would go on reading the deleted folder when this thread's dispatcher runs.
+                    form.StartBrowser(new Uri("about:blank"), 0);
                 }
             }
             finally

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Threading;
 using Briradex.DynamicRetail.Controls;
 using Xunit;
 
@@ -47,6 +48,29 @@ namespace Briradex.DynamicRetail.Tests
                 pad.KeypadStyle = KeyPadStyle.Standard;
                 foreach (string name in operators)
                     Assert.True(pad.Controls[name].Visible, name);
+            }
+        }
+
+        [Fact]
+        public void ButtonForeColorRecoloursTheKeysOnTheNextDispatcherPass()
+        {
+            NumKeyPadControl pad = new NumKeyPadControl((int)KeyPadStyle.Standard, false);
+            using (Form form = new Form())
+            {
+                form.Controls.Add(pad);
+                form.Show();
+                pad.ButtonForeColor = System.Drawing.Color.Red;
+                // The recolour runs on a DispatcherTimer, which the host's message loop pumps.
+                Stopwatch watch = Stopwatch.StartNew();
+                while (watch.ElapsedMilliseconds < 2000)
+                {
+                    DispatcherFrame frame = new DispatcherFrame();
+                    Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new Action(() => frame.Continue = false));
+                    Dispatcher.PushFrame(frame);
+                    Application.DoEvents();
+                }
+                foreach (string name in new[] { "buttonBksp", "buttonEnter", "buttonNum0" })
+                    Assert.Equal(System.Drawing.Color.Red, pad.Controls[name].ForeColor);
             }
         }
 

@@ -67,6 +67,10 @@ namespace Briradex.DynamicRetail.Properties {
             get { return GetBitmap("Enter"); }
         }
         
+        internal static System.Drawing.Bitmap Backspace {
+            get { return GetBitmap("Backspace"); }
+        }
+        
         internal static System.Drawing.Bitmap White_Ananas {
             get { return GetBitmap("White_Ananas"); }
         }
