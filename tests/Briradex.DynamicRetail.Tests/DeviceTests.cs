@@ -166,9 +166,10 @@ namespace Briradex.DynamicRetail.Tests
         }
 
         /// <summary>
-        /// Runs the WPF dispatcher, whose timer drives the slideshow, until done or 10 seconds passed.
+        /// Runs the WPF dispatcher, whose timers drive the slideshow and the keypad's recolouring, until
+        /// done or 10 seconds passed.
         /// </summary>
-        private static bool PumpUntil(Func<bool> done)
+        internal static bool PumpUntil(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(10);
             while (!done() && DateTime.Now < end)

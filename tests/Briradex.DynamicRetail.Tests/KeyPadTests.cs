@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using System.Windows.Threading;
 using Briradex.DynamicRetail.Controls;
 using Xunit;
 
@@ -62,13 +61,7 @@ namespace Briradex.DynamicRetail.Tests
                 pad.ButtonForeColor = System.Drawing.Color.Red;
                 // The recolour runs on a DispatcherTimer, which the host's message loop pumps.
                 Stopwatch watch = Stopwatch.StartNew();
-                while (watch.ElapsedMilliseconds < 2000)
-                {
-                    DispatcherFrame frame = new DispatcherFrame();
-                    Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new Action(() => frame.Continue = false));
-                    Dispatcher.PushFrame(frame);
-                    Application.DoEvents();
-                }
+                DeviceTests.PumpUntil(() => watch.ElapsedMilliseconds >= 2000);
                 foreach (string name in new[] { "buttonBksp", "buttonEnter", "buttonNum0" })
                     Assert.Equal(System.Drawing.Color.Red, pad.Controls[name].ForeColor);
             }
